@@ -1,0 +1,44 @@
+// Stand-in for the Unity engine: AudioClip, a silent clip that knows its length.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        private int samplesField;
+        private int channelsField;
+        private int frequencyField;
+
+        private AudioClip()
+        {
+        }
+
+        public int samples
+        {
+            get { return samplesField; }
+        }
+
+        public int channels
+        {
+            get { return channelsField; }
+        }
+
+        public int frequency
+        {
+            get { return frequencyField; }
+        }
+
+        public float length
+        {
+            get { return frequencyField > 0 ? (float)samplesField / frequencyField : 0f; }
+        }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            AudioClip clip = new AudioClip();
+            clip.name = name;
+            clip.samplesField = lengthSamples;
+            clip.channelsField = channels;
+            clip.frequencyField = frequency;
+            return clip;
+        }
+    }
+}

@@ -1,0 +1,141 @@
+// Stand-in for the Unity engine: Bounds, an axis-aligned box (center and extents), used by physics.
+using System;
+
+namespace UnityEngine
+{
+    public struct Bounds : IEquatable<Bounds>
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center
+        {
+            get => m_Center;
+            set => m_Center = value;
+        }
+
+        public Vector3 size
+        {
+            get => m_Extents * 2f;
+            set => m_Extents = value * 0.5f;
+        }
+
+        public Vector3 extents
+        {
+            get => m_Extents;
+            set => m_Extents = value;
+        }
+
+        public Vector3 min
+        {
+            get => m_Center - m_Extents;
+            set => SetMinMax(value, max);
+        }
+
+        public Vector3 max
+        {
+            get => m_Center + m_Extents;
+            set => SetMinMax(min, value);
+        }
+
+        public void SetMinMax(Vector3 min, Vector3 max)
+        {
+            m_Extents = (max - min) * 0.5f;
+            m_Center = min + m_Extents;
+        }
+
+        public void Encapsulate(Vector3 point)
+        {
+            SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        }
+
+        public void Encapsulate(Bounds bounds)
+        {
+            Encapsulate(bounds.min);
+            Encapsulate(bounds.max);
+        }
+
+        public void Expand(float amount)
+        {
+            m_Extents += new Vector3(amount, amount, amount) * 0.5f;
+        }
+
+        public void Expand(Vector3 amount)
+        {
+            m_Extents += amount * 0.5f;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x
+                && point.y >= lo.y && point.y <= hi.y
+                && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
+            return aMin.x <= bMax.x && aMax.x >= bMin.x
+                && aMin.y <= bMax.y && aMax.y >= bMin.y
+                && aMin.z <= bMax.z && aMax.z >= bMin.z;
+        }
+
+        public Vector3 ClosestPoint(Vector3 point) => Vector3.Max(min, Vector3.Min(max, point));
+
+        public float SqrDistance(Vector3 point) => (ClosestPoint(point) - point).sqrMagnitude;
+
+        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+
+        // Slab test. distance is where the ray enters the box (0 if it starts inside).
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            distance = 0f;
+            float tMin = 0f;
+            float tMax = float.PositiveInfinity;
+            Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-12f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo[i] - o[i]) / d[i];
+                float t2 = (hi[i] - o[i]) / d[i];
+                if (t1 > t2)
+                {
+                    float tmp = t1;
+                    t1 = t2;
+                    t2 = tmp;
+                }
+                tMin = Math.Max(tMin, t1);
+                tMax = Math.Min(tMax, t2);
+                if (tMin > tMax)
+                {
+                    return false;
+                }
+            }
+            distance = tMin;
+            return true;
+        }
+
+        public static bool operator ==(Bounds lhs, Bounds rhs) => lhs.m_Center == rhs.m_Center && lhs.m_Extents == rhs.m_Extents;
+        public static bool operator !=(Bounds lhs, Bounds rhs) => !(lhs == rhs);
+
+        public bool Equals(Bounds other) => m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+        public override bool Equals(object other) => other is Bounds b && Equals(b);
+        public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
+
+        public override string ToString() => "Center: " + m_Center + ", Extents: " + m_Extents;
+    }
+}
