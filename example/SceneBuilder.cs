@@ -5,7 +5,7 @@ using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class SceneBuilder
+public partial class SceneBuilder
 {
     public GameObject mapHandler;
     public GameObject player;
@@ -19,7 +19,33 @@ public class SceneBuilder
         SceneBuilder scene = new SceneBuilder();
         scene.buildMap(generateFrom, heightmap, chunkCount);
         scene.buildPlayer(new Vector3(8, 40, 8));
+        // Each part of the game adds its objects in a file of its own.
+        scene.buildEditing();
+        scene.buildItems();
+        scene.buildTool();
+        scene.buildDynamite();
+        scene.buildRope();
+        scene.buildMachines();
         return scene;
+    }
+
+    partial void buildEditing();
+    partial void buildItems();
+    partial void buildTool();
+    partial void buildDynamite();
+    partial void buildRope();
+    partial void buildMachines();
+
+    /// <summary>
+    /// The height of the noise terrain (MapGeneratorData's default noise options) at a world point,
+    /// for placing objects before the map exists.
+    /// </summary>
+    public static float groundHeight(float x, float z)
+    {
+        float side = MapGenerator.voxelSideLength;
+        Vector3Int index = new Vector3Int(Mathf.RoundToInt(x / side), 0, Mathf.RoundToInt(z / side));
+        int height = MapGenerator.GenerationHeight(index, out float fraction, GenerationType.noise, null, new[] { 50f, 25f }, 20, 32, Vector2Int.zero);
+        return (height + fraction) * side;
     }
 
     public static AudioClip clip(string name, float seconds = 0.3f)
@@ -44,7 +70,7 @@ public class SceneBuilder
         return texture;
     }
 
-    static GameObject child(GameObject parent, string name, Vector3 localPosition)
+    public static GameObject child(GameObject parent, string name, Vector3 localPosition)
     {
         GameObject gameObject = new GameObject(name);
         gameObject.transform.SetParent(parent.transform, false);
@@ -57,7 +83,7 @@ public class SceneBuilder
         return new Mesh();
     }
 
-    static void visible(GameObject gameObject)
+    public static void visible(GameObject gameObject)
     {
         gameObject.AddComponent<MeshFilter>().sharedMesh = blankMesh();
         gameObject.AddComponent<MeshRenderer>();
