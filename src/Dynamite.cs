@@ -112,13 +112,14 @@ public class Dynamite : CollectibleItem
                     rb.AddExplosionForce(explosionForce, center, forceRadius, 3f);
                 }
                 
-                if(hit.TryGetComponent<Dynamite>(out Dynamite dynamite))
+                if(hit.enabled && hit.TryGetComponent<Dynamite>(out Dynamite dynamite))
                 {
                     // Each link grows the radius by 30%, capped at 5: 3, then 3.9, then 5.
                     dynamite.explosionRadius = explosionRadius * 1.3f;
                     dynamite.explosionRadius = Mathf.Clamp(dynamite.explosionRadius, 0f, 5f);
                     // Sticks that already exploded have their colliders disabled, so the overlap
-                    // finds neither this stick nor them again.
+                    // finds neither this stick nor them, and hit.enabled skips those this overlap
+                    // found before a deeper link set them off.
                     dynamite.explode(explosionCount + 1);
                 }
             }
