@@ -92,7 +92,7 @@ public class VoxelDrawing : MonoBehaviour
         int posY = (int)Mathf.Round(pos.y / MapGenerator.voxelSideLength);
         int posZ = (int)Mathf.Round(pos.z / MapGenerator.voxelSideLength);
 
-        StartCoroutine(Sphere(drawConfiguration, posX, posY, posZ, 1, amount, material, false));
+        StartCoroutine(Sphere(drawConfiguration, posX * MapGenerator.voxelSideLength, posY * MapGenerator.voxelSideLength, posZ * MapGenerator.voxelSideLength, 1, amount, material, false));
     }
 
     IEnumerator Sphere(DrawConfiguration drawConfiguration, float X, float Y, float Z, float r, byte amount, int material, bool overrideMaterial = false)
