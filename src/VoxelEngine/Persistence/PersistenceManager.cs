@@ -47,7 +47,9 @@ namespace VoxelEngine.Persistence
 
         public static void loadMap()
         {
-            saveObjects=(Dictionary<string,persistentData>)load(Path.Combine(Application.persistentDataPath, fileName));
+            Dictionary<string,persistentData> loaded=(Dictionary<string,persistentData>)load(Path.Combine(Application.persistentDataPath, fileName));
+            if (loaded == null) return;
+            saveObjects=loaded;
             MapGenerator.instance.loadMap(saveObjects);
         }
 
