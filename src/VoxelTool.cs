@@ -11,7 +11,7 @@ public class VoxelTool : CollectibleItem
     private int diggingState;
     private bool isTimeout;
     private AudioSource audioSource;
-    private float timeStamp;
+    private float timeStamp = float.NegativeInfinity;
     
     /// <summary>
     /// Cycle: Idle, then MouseDown or delayed start, then Drawing, then Cooldown, then back to Idle
@@ -69,7 +69,7 @@ public class VoxelTool : CollectibleItem
         // during its energy window.
         if (Input.GetMouseButtonUp(0))
         {
-            if (diggingState == MouseDown || diggingState == Idle)
+            if (diggingState == MouseDown)
             {
                 diggingState = Drawing;
             }
@@ -229,6 +229,7 @@ public class VoxelTool : CollectibleItem
         playerAnimator.SetBool("isDigging", false);
         diggingState = Idle;
         enableDigging = false;
+        isTimeout = false;
         base.deactivate();
     }
 

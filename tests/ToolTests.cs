@@ -1,0 +1,122 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ToolTests
+{
+    static Mesh chunkMesh(Vector3Int index)
+    {
+        return MapGenerator.instance.chunksMap[HelperFunctions.getChunkIDFromIndexPoint(index)].GetComponent<MeshFilter>().sharedMesh;
+    }
+
+    // Runs single frames until done, at most 200.
+    static void until(Func<bool> done, string line = "1 Fire1")
+    {
+        for (int n = 0; !done() && n < 200; n++)
+        {
+            Play.run(line);
+        }
+    }
+
+    [Fact]
+    public void holdingFire1AtTheGroundLowersTheValuesUnderTheCrosshairAndChangesTheMesh()
+    {
+        SceneBuilder scene = Play.start();
+        scene.tool.properties.coolDownTime = 0.2f;
+        scene.tool.properties.maxUsageDuration = 5;
+        Play.run("6 MouseY=-0.5", "1 Interact");
+        Transform camera = scene.player.transform.GetChild(0);
+        Assert.True(Physics.Raycast(camera.position, camera.forward, out RaycastHit hit, 5));
+        Vector3Int index = HelperFunctions.worldPointToGlobalIndexPoint(hit.point);
+        Func<int> column = () =>
+        {
+            int sum = 0;
+            for (int y = -2; y <= 1; y++)
+            {
+                sum += MapGenerator.instance.getGlobalMapValue(index + new Vector3Int(0, y, 0), false).getValue();
+            }
+            return sum;
+        };
+        int before = column();
+        int[] triangles = chunkMesh(index).triangles;
+        Play.run("6 Fire1");
+        Assert.True(column() < before);
+        until(() => chunkMesh(index).triangles.Length != triangles.Length);
+        Assert.NotEqual(triangles.Length, chunkMesh(index).triangles.Length);
+        Slider slider = PlayerEnergyUI.instance.slider;
+        Assert.True(slider.gameObject.activeSelf && slider.value < 1);
+        AudioSource sound = scene.tool.GetComponent<AudioSource>();
+        Assert.True(sound.isPlaying);
+        Assert.StartsWith("soft", sound.clip.name);
+        // Put away while a sound's wait runs, taken out again: it cools down, then digs with sound.
+        Play.run("1 Alpha0", "1 Alpha1");
+        Assert.True(slider.gameObject.activeSelf);
+        until(() => !slider.gameObject.activeSelf, "1");
+        sound.Stop();
+        until(() => sound.isPlaying);
+        Assert.True(sound.isPlaying);
+    }
+
+    [Fact]
+    public void toolWaitsDrawsCoolsDownAndGoesBackToIdleAndDigsNothingAtTheSky()
+    {
+        SceneBuilder scene = Play.start();
+        ToolProperties properties = scene.tool.properties;
+        properties.continuousUsage = false;
+        properties.drawingStartDelay = 0.1f;
+        properties.maxUsageDuration = 0.1f;
+        properties.coolDownTime = 0.3f;
+        Play.run("6 MouseY=-0.5", "1 Interact");
+        Slider slider = PlayerEnergyUI.instance.slider;
+        Assert.False(slider.gameObject.activeSelf);
+        Play.run("12 MouseY=1");
+        Vector3Int index = HelperFunctions.worldPointToGlobalIndexPoint(scene.player.transform.position);
+        int[] triangles = chunkMesh(index).triangles;
+        Animator animator = scene.player.GetComponentInChildren<Animator>();
+        Play.run("3 Fire1");
+        Assert.True(animator.GetBool("isDigging"));
+        Assert.Equal(1, slider.value);
+        until(() => slider.value < 1);
+        float last = 1;
+        until(() => { bool rising = slider.value > last; last = slider.value; return rising; });
+        Assert.False(animator.GetBool("isDigging"));
+        until(() => !slider.gameObject.activeSelf);
+        // Without continuousUsage, holding on or letting go in idle does not start again.
+        Play.run("5 Fire1", "3");
+        Assert.False(slider.gameObject.activeSelf);
+        Assert.Equal(triangles, chunkMesh(index).triangles);
+
+        // Put away and taken out within the cooldown, the cooldown starts over.
+        Play.run("1 Fire1");
+        until(() => slider.value < 0.5f);
+        until(() => slider.value > 0.5f, "1");
+        Play.run("1 Alpha0", "1 Alpha1", "1");
+        Assert.True(slider.gameObject.activeSelf && slider.value < 0.5f);
+    }
+
+    static VoxelValue cut(VoxelTool tool, byte material, int value, float influence)
+    {
+        MethodInfo define = typeof(VoxelDrawing).GetMethod("defineMapValueByTool", BindingFlags.NonPublic | BindingFlags.Instance);
+        return (VoxelValue)define.Invoke(tool.gameObject.AddComponent<VoxelDrawing>(), new object[] { tool, new VoxelValue(material, value), influence, Vector3Int.zero });
+    }
+
+    [Fact]
+    public void cutFollowsTheMaterialBonusAndFallsJustUnderTheSurface()
+    {
+        VoxelTool tool = new GameObject("Tool").AddComponent<VoxelTool>();
+        tool.properties = ScriptableObject.CreateInstance<ToolProperties>();
+        tool.properties.materialBonus.AddRange(new[] { 1f, 0.5f, 0f });
+        // 255 * influence * bonus * 1.2 (a 0.02 s frame against 60 fps) is cut away.
+        Assert.Equal(189, cut(tool, 0, 250, 0.2f).getValue());
+        VoxelValue dirt = cut(tool, 1, 250, 0.2f);
+        Assert.Equal(219, dirt.getValue());
+        Assert.Equal(1, dirt.material);
+        Assert.Equal(MarchingCubes.targetValue - 1, cut(tool, 0, 200, 0.2f).getValue());
+        Assert.Equal(0, cut(tool, 0, 40, 1).getValue());
+        // A bonus of 0, or none, cuts nothing.
+        Assert.Equal(250, cut(tool, 2, 250, 1).getValue());
+        Assert.Equal(250, cut(tool, 3, 250, 1).getValue());
+    }
+}
