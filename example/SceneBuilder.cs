@@ -140,7 +140,7 @@ public partial class SceneBuilder
         controller.center = new Vector3(0, -0.22f, 0);
         player.AddComponent<CharacterMotor>();
         PlayerControls controls = player.AddComponent<PlayerControls>();
-        controls.stepSounds.AddRange(new[] { clip("step1"), clip("step2"), clip("step3") });
+        controls.stepSounds.AddRange(new[] { clip("step1", 0.1f), clip("step2", 0.1f), clip("step3", 0.1f) });
         player.AddComponent<AudioSource>();
         // The body turns with Mouse X, the camera tilts with Mouse Y.
         player.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;

@@ -189,6 +189,8 @@ public class PlayerInventory : MonoBehaviour
         // takes its slot index.
         if (items.Count == maxItemCount)
         {
+            // With empty hands there is no current item to drop, so the new item is left lying.
+            if (currentItem == null) return false;
             var index = items.IndexOf(currentItem);
             currentItem.throwItem(0);
             items.Insert(index, item);
