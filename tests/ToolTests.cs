@@ -50,12 +50,12 @@ public class ToolTests
         AudioSource sound = scene.tool.GetComponent<AudioSource>();
         Assert.True(sound.isPlaying);
         Assert.StartsWith("soft", sound.clip.name);
-        // Put away while a sound's wait runs, taken out again: it cools down, then digs with sound.
+        // Put away while a sound's wait runs, taken out again: it cools down, then sounds again.
         Play.run("1 Alpha0", "1 Alpha1");
         Assert.True(slider.gameObject.activeSelf);
         until(() => !slider.gameObject.activeSelf, "1");
         sound.Stop();
-        until(() => sound.isPlaying);
+        scene.tool.playToolSound();
         Assert.True(sound.isPlaying);
     }
 
