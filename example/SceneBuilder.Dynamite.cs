@@ -1,6 +1,5 @@
 // The dynamite: a few sticks on the ground in front of the player, and the pool they go back to.
 using UnityEngine;
-using UnityEngine.Events;
 
 public partial class SceneBuilder
 {
@@ -21,11 +20,7 @@ public partial class SceneBuilder
     {
         GameObject stick = new GameObject(name);
         stick.SetActive(false);
-        stick.tag = "Interactable";
         stick.transform.position = position;
-        stick.AddComponent<Rigidbody>();
-        stick.AddComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.4f);
-        visible(stick);
         GameObject fuse = child(stick, "Fuse", new Vector3(0, 0, 0.2f));
         GameObject spark = child(stick, "Spark", new Vector3(0, 0, 0.3f));
         FollowSpline path = spark.AddComponent<FollowSpline>();
@@ -35,16 +30,9 @@ public partial class SceneBuilder
         stick.AddComponent<AudioSource>();
         SoundVariation sound = stick.AddComponent<SoundVariation>();
         sound.clips.Add(clip("explosion", 1.5f));
-        Dynamite dynamite = stick.AddComponent<Dynamite>();
+        Dynamite dynamite = collectible<Dynamite>(stick, new Vector3(0.2f, 0.2f, 0.4f), "Fire1: light the fuse", "Q: throw");
         dynamite.enabled = false;
         dynamite._soundVariation = sound;
-        dynamite.onExplode = new UnityEvent();
-        dynamite.onSelection = new UnityEvent();
-        dynamite.onDeselection = new UnityEvent();
-        dynamite.ItemName = "Dynamite";
-        dynamite.icon = new Material { name = "Dynamite icon" };
-        dynamite.usageHint1 = "Fire1: light the fuse";
-        dynamite.usageHint2 = "Q: throw";
         stick.SetActive(true);
         return dynamite;
     }

@@ -15,21 +15,12 @@ public partial class SceneBuilder
             float x = 8.5f + 0.4f * i, z = 9.3f;
             GameObject item = new GameObject(names[i]);
             item.SetActive(false);
-            item.tag = "Interactable";
             item.transform.position = new Vector3(x, groundHeight(x, z) + 0.15f, z);
             item.transform.localScale = Vector3.one * 0.3f;
-            item.AddComponent<Rigidbody>();
-            item.AddComponent<BoxCollider>();
-            visible(item);
-            CollectibleItem collectible = item.AddComponent<CollectibleItem>();
-            collectible.ItemName = names[i];
-            collectible.usageHint1 = "Q: throw " + names[i];
-            collectible.usageHint2 = "0: empty hands";
-            collectible.icon = new Material();
+            items[i] = collectible<CollectibleItem>(item, Vector3.one, "Q: throw " + names[i], "0: empty hands");
             item.AddComponent<AudioSource>();
             item.AddComponent<DropSoundEffect>().clips.Add(clip("drop " + names[i]));
             item.SetActive(true);
-            items[i] = collectible;
         }
     }
 }

@@ -27,15 +27,8 @@ public partial class SceneBuilder
 
         GameObject tip = child(ropeObject, "Rope tip", Vector3.zero);
         tip.SetActive(false);
-        tip.tag = "Interactable";
-        tip.AddComponent<Rigidbody>().isKinematic = true; // hangs from the Rope until taken
-        tip.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
-        visible(tip);
-        ropeTip = tip.AddComponent<collectibleRopeTip>();
-        ropeTip.ItemName = "Rope tip";
-        ropeTip.icon = new Material();
-        ropeTip.usageHint1 = "Interact on an eyelet: tie it";
-        ropeTip.usageHint2 = "Q: throw";
+        ropeTip = collectible<collectibleRopeTip>(tip, Vector3.one * 0.5f, "Interact on an eyelet: tie it", "Q: throw");
+        tip.GetComponent<Rigidbody>().isKinematic = true; // hangs from the Rope until taken
         tip.SetActive(true);
 
         GameObject eyeletObject = new GameObject("Eyelet");

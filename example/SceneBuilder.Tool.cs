@@ -24,18 +24,10 @@ public partial class SceneBuilder
 
         GameObject item = new GameObject("Voxel tool");
         item.SetActive(false);
-        item.tag = "Interactable";
         item.transform.position = new Vector3(8, groundHeight(8, 10) + 0.2f, 10);
-        item.AddComponent<Rigidbody>();
-        item.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.8f);
-        visible(item);
         item.AddComponent<AudioSource>();
-        tool = item.AddComponent<VoxelTool>();
+        tool = collectible<VoxelTool>(item, new Vector3(0.3f, 0.3f, 0.8f), "Fire1: dig", "Q: throw");
         tool.properties = properties;
-        tool.ItemName = "Voxel tool";
-        tool.icon = new Material();
-        tool.usageHint1 = "Fire1: dig";
-        tool.usageHint2 = "Q: throw";
         item.SetActive(true);
 
         GameObject energy = new GameObject("Energy");

@@ -89,6 +89,24 @@ public partial class SceneBuilder
         gameObject.AddComponent<MeshRenderer>();
     }
 
+    /// <summary>
+    /// Makes an item the player can pick up: tagged Interactable, with a body, a box of the given
+    /// size, a renderer, a blank icon and its usage hints.
+    /// </summary>
+    public static T collectible<T>(GameObject item, Vector3 size, string hint1, string hint2) where T : CollectibleItem
+    {
+        item.tag = "Interactable";
+        item.AddComponent<Rigidbody>();
+        item.AddComponent<BoxCollider>().size = size;
+        visible(item);
+        T collectible = item.AddComponent<T>();
+        collectible.ItemName = item.name;
+        collectible.icon = new Material();
+        collectible.usageHint1 = hint1;
+        collectible.usageHint2 = hint2;
+        return collectible;
+    }
+
     void buildMap(GenerationType generateFrom, Texture2D heightmap, int chunkCount)
     {
         VoxelMaterialLibrary library = ScriptableObject.CreateInstance<VoxelMaterialLibrary>();

@@ -54,6 +54,8 @@ public class ToolTests
         Play.run("1 Alpha0", "1 Alpha1");
         Assert.True(slider.gameObject.activeSelf);
         until(() => !slider.gameObject.activeSelf, "1");
+        // a draw still running may have played one more sound: its wait runs out first
+        Play.run("40");
         sound.Stop();
         scene.tool.playToolSound();
         Assert.True(sound.isPlaying);
