@@ -207,6 +207,7 @@ public class VoxelTool : CollectibleItem
         base.activate();
         playerAnimator.SetFloat("diggingSpeed",  properties.diggingAnimationSpeed);
         enableDigging = false;
+        isTimeout = false;
         // Swapping away and back quickly does not reset cooldown; it restarts for the full
         // duration.
         if (Time.time - timeStamp < properties.coolDownTime)
@@ -229,7 +230,6 @@ public class VoxelTool : CollectibleItem
         playerAnimator.SetBool("isDigging", false);
         diggingState = Idle;
         enableDigging = false;
-        isTimeout = false;
         base.deactivate();
     }
 
