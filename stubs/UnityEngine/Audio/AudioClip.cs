@@ -11,21 +11,6 @@ namespace UnityEngine
         {
         }
 
-        public int samples
-        {
-            get { return samplesField; }
-        }
-
-        public int channels
-        {
-            get { return channelsField; }
-        }
-
-        public int frequency
-        {
-            get { return frequencyField; }
-        }
-
         public float length
         {
             get { return frequencyField > 0 ? (float)samplesField / frequencyField : 0f; }

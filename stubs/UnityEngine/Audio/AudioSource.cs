@@ -15,7 +15,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool playOnAwake = true;
 
         private float ClipLength
         {
@@ -78,24 +77,6 @@ namespace UnityEngine
         {
             playing = false;
             paused = false;
-        }
-
-        public void Pause()
-        {
-            if (isPlaying)
-            {
-                pausedPosition = time;
-                paused = true;
-            }
-        }
-
-        public void UnPause()
-        {
-            if (paused)
-            {
-                paused = false;
-                startTime = Time.time - pausedPosition;
-            }
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Component and Behaviour.
-using System;
 
 namespace UnityEngine
 {
@@ -40,19 +39,9 @@ namespace UnityEngine
             set { m_gameObject.tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_gameObject.CompareTag(tag);
-        }
-
         public T GetComponent<T>()
         {
             return m_gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
         }
 
         public bool TryGetComponent<T>(out T component)
@@ -74,27 +63,6 @@ namespace UnityEngine
         {
             return m_gameObject.GetComponentsInChildren<T>(includeInactive);
         }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            return m_gameObject.GetComponentInParent<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return m_gameObject.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value = null,
-            SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            m_gameObject.SendMessage(methodName, null, options);
-        }
     }
 
     public class Behaviour : Component
@@ -105,11 +73,6 @@ namespace UnityEngine
         {
             get { return m_enabled; }
             set { m_enabled = value; }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return m_enabled && m_gameObject != null && m_gameObject.activeInHierarchy; }
         }
     }
 }

@@ -10,19 +10,9 @@ namespace UnityEngine
             Console.Out.WriteLine(Text(message));
         }
 
-        public static void Log(object message, Object context)
-        {
-            Log(message);
-        }
-
         public static void LogWarning(object message)
         {
             Console.Out.WriteLine("[warning] " + Text(message));
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
         }
 
         public static void LogError(object message)
@@ -30,34 +20,12 @@ namespace UnityEngine
             Console.Out.WriteLine("[error] " + Text(message));
         }
 
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
-        }
-
-        public static void LogException(Exception exception)
-        {
-            LogError(exception);
-        }
-
         private static string Text(object message)
         {
             return message == null ? "Null" : message.ToString();
         }
 
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true)
         {
         }
     }

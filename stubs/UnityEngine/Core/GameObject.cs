@@ -88,11 +88,6 @@ namespace UnityEngine
             get { return m_transform; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public string tag
         {
             get { return m_tag; }
@@ -123,11 +118,6 @@ namespace UnityEngine
                 }
                 return true;
             }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_tag == tag;
         }
 
         public void SetActive(bool value)
@@ -184,18 +174,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in m_components)
-            {
-                if (type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public bool TryGetComponent<T>(out T component)
         {
             component = GetComponent<T>();
@@ -247,36 +225,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (!includeInactive && !t.m_gameObject.activeInHierarchy)
-                {
-                    continue;
-                }
-                T found = t.m_gameObject.GetComponent<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                if (includeInactive || t.m_gameObject.activeInHierarchy)
-                {
-                    list.AddRange(t.m_gameObject.GetComponents<T>());
-                }
-            }
-            return list.ToArray();
-        }
-
         // ---- finding ----
 
         public static GameObject FindGameObjectWithTag(string tag)
@@ -284,31 +232,6 @@ namespace UnityEngine
             foreach (GameObject go in Engine.AllGameObjects())
             {
                 if (go.m_tag == tag && go.activeInHierarchy)
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllGameObjects())
-            {
-                if (go.m_tag == tag && go.activeInHierarchy)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject go in Engine.AllGameObjects())
-            {
-                if (go.m_name == name && go.activeInHierarchy)
                 {
                     return go;
                 }
@@ -336,11 +259,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
     }
 }

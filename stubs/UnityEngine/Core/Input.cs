@@ -20,19 +20,9 @@ namespace UnityEngine
             return InputState.Up(key.ToString());
         }
 
-        public static bool GetKey(string name)
-        {
-            return InputState.Held(InputState.KeyName(name));
-        }
-
         public static bool GetKeyDown(string name)
         {
             return InputState.Down(InputState.KeyName(name));
-        }
-
-        public static bool GetKeyUp(string name)
-        {
-            return InputState.Up(InputState.KeyName(name));
         }
 
         public static bool GetButton(string buttonName)
@@ -43,11 +33,6 @@ namespace UnityEngine
         public static bool GetButtonDown(string buttonName)
         {
             return InputState.Down(buttonName);
-        }
-
-        public static bool GetButtonUp(string buttonName)
-        {
-            return InputState.Up(buttonName);
         }
 
         public static bool GetMouseButton(int button)
@@ -66,11 +51,6 @@ namespace UnityEngine
         }
 
         public static float GetAxis(string axisName)
-        {
-            return InputState.Axis(axisName);
-        }
-
-        public static float GetAxisRaw(string axisName)
         {
             return InputState.Axis(axisName);
         }

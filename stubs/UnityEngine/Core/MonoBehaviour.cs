@@ -182,18 +182,6 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_coroutines.ToArray())
-            {
-                if (c.m_routine == routine)
-                {
-                    c.Stop();
-                    m_coroutines.Remove(c);
-                }
-            }
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine == null)
@@ -223,11 +211,6 @@ namespace UnityEngine
                 c.Stop();
             }
             m_coroutines.Clear();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -88,15 +88,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (ReferenceEquals(obj, null))
-            {
-                return;
-            }
-            Engine.DestroyNow(obj);
-        }
-
         // ---- Find ----
 
         public static T[] FindObjectsOfType<T>() where T : Object
@@ -104,62 +95,14 @@ namespace UnityEngine
             return (T[])Engine.FindObjectsOfType(typeof(T));
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        // ---- Instantiate ----
-
-        public static Object Instantiate(Object original)
-        {
-            return CloneObject(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return CloneObject(original, parent, true, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return CloneObject(original, parent, true, null, null, instantiateInWorldSpace);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return CloneObject(original, null, false, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return CloneObject(original, parent, true, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)CloneObject(original, null, false, null, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)CloneObject(original, parent, true, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)CloneObject(original, parent, true, null, null, instantiateInWorldSpace);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)CloneObject(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)CloneObject(original, parent, true, position, rotation);
         }
 
         private static Object CloneObject(Object original, Transform parent, bool hasParent, Vector3? position,

@@ -26,12 +26,6 @@ namespace UnityEngine
             set { m_fixedDeltaTime = value; }
         }
 
-        public static float timeScale
-        {
-            get { return m_timeScale; }
-            set { m_timeScale = value; }
-        }
-
         public static int frameCount
         {
             get { return m_frameCount; }

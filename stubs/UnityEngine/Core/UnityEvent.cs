@@ -18,16 +18,6 @@ namespace UnityEngine.Events
             m_listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_listeners.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in m_listeners.ToArray())
@@ -45,16 +35,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0, T1> call)
         {
             m_listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            m_listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            m_listeners.Clear();
         }
 
         public void Invoke(T0 arg0, T1 arg1)

@@ -14,17 +14,11 @@ namespace UnityEngine
         private bool m_IsGrounded;
         private Vector3 m_Velocity;
         private CollisionFlags m_CollisionFlags;
-        private float m_SimpleFallSpeed;
 
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
-        public float skinWidth { get { return m_SkinWidth; } set { m_SkinWidth = value; } }
-        public float slopeLimit { get { return m_SlopeLimit; } set { m_SlopeLimit = value; } }
         public bool isGrounded { get { return m_IsGrounded; } }
         public Vector3 velocity { get { return m_Velocity; } }
-        public CollisionFlags collisionFlags { get { return m_CollisionFlags; } }
 
         // World radius, height, and the offset from the transform's position to the capsule's centre.
         private void Shape(out float r, out float h, out Vector3 offset)
@@ -99,13 +93,6 @@ namespace UnityEngine
             distance = best;
             normal = bestNormal;
             return true;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            m_SimpleFallSpeed = m_IsGrounded ? 0f : m_SimpleFallSpeed + Physics.gravity.y * Time.deltaTime;
-            Move(new Vector3(speed.x, m_SimpleFallSpeed, speed.z) * Time.deltaTime);
-            return m_IsGrounded;
         }
 
         public CollisionFlags Move(Vector3 motion)

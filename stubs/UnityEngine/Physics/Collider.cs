@@ -41,18 +41,6 @@ namespace UnityEngine
             get { return ComputeBounds(); }
         }
 
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-        {
-            hitInfo = default(RaycastHit);
-            Vector3 dir = ray.direction.normalized;
-            if (dir.sqrMagnitude < 0.5f || !RaycastWorld(ray.origin, dir, maxDistance, out float distance, out Vector3 normal))
-            {
-                return false;
-            }
-            hitInfo = new RaycastHit(ray.origin + dir * distance, normal, distance, this);
-            return true;
-        }
-
         internal bool IsLive
         {
             get { return m_Enabled && gameObject.activeInHierarchy; }

@@ -23,7 +23,6 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } set { m_Distance = value; } }
         public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
     }
 
     public class Collision
@@ -38,12 +37,6 @@ namespace UnityEngine
             m_Rigidbody = rigidbody;
             m_RelativeVelocity = relativeVelocity;
         }
-
-        public Collider collider { get { return m_Collider; } }
-        public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
-        public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
-        public Rigidbody rigidbody { get { return m_Rigidbody; } }
-        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
     }
 
     public enum QueryTriggerInteraction

@@ -14,16 +14,13 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public class Rigidbody : Component
@@ -41,10 +38,6 @@ namespace UnityEngine
         private Vector3 m_MoveTarget;
 
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-        public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = Math.Max(value, 1e-7f); } }
-        public float drag { get { return m_Drag; } set { m_Drag = value; } }
-        public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
         public RigidbodyConstraints constraints { get { return m_Constraints; } set { m_Constraints = value; } }
         public Vector3 centerOfMass { get { return m_CenterOfMass; } set { m_CenterOfMass = value; } }
@@ -78,26 +71,10 @@ namespace UnityEngine
             set { transform.position = value; }
         }
 
-        public Quaternion rotation
-        {
-            get { return transform.rotation; }
-            set { transform.rotation = value; }
-        }
-
         public void MovePosition(Vector3 position)
         {
             m_HasMoveTarget = true;
             m_MoveTarget = position;
-        }
-
-        public void Sleep()
-        {
-            m_Velocity = Vector3.zero;
-            m_AngularVelocity = Vector3.zero;
-        }
-
-        public void WakeUp()
-        {
         }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)

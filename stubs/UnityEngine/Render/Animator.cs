@@ -5,16 +5,12 @@ namespace UnityEngine
 {
     public enum AvatarIKGoal
     {
-        LeftFoot = 0,
-        RightFoot = 1,
         LeftHand = 2,
         RightHand = 3
     }
 
     public enum AvatarIKHint
     {
-        LeftKnee = 0,
-        RightKnee = 1,
         LeftElbow = 2,
         RightElbow = 3
     }
@@ -31,7 +27,6 @@ namespace UnityEngine
     {
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private Dictionary<string, float> floats = new Dictionary<string, float>();
-        private Dictionary<string, int> integers = new Dictionary<string, int>();
         private Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
         private Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
         private Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
@@ -60,26 +55,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0f;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            integers[name] = value;
-        }
-
-        public int GetInteger(string name)
-        {
-            return integers.TryGetValue(name, out int value) ? value : 0;
-        }
-
-        public void SetTrigger(string name)
-        {
-            bools[name] = true;
-        }
-
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
             this.stateName = stateName;
@@ -90,11 +65,6 @@ namespace UnityEngine
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)
         {
             ikPositions[goal] = goalPosition;
-        }
-
-        public Vector3 GetIKPosition(AvatarIKGoal goal)
-        {
-            return ikPositions.TryGetValue(goal, out Vector3 value) ? value : new Vector3(0f, 0f, 0f);
         }
 
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation)

@@ -6,26 +6,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public float aspect = 16f / 9f;
-
-        public static Camera main
-        {
-            get
-            {
-                Camera first = null;
-                foreach (Camera camera in FindObjectsOfType<Camera>())
-                {
-                    if (camera.enabled && camera.CompareTag("MainCamera"))
-                    {
-                        return camera;
-                    }
-                    first ??= camera;
-                }
-                return first;
-            }
-        }
 
         private float HalfHeightAtUnitDistance()
         {
@@ -43,20 +24,6 @@ namespace UnityEngine
             float halfHeight = HalfHeightAtUnitDistance() * z;
             float halfWidth = halfHeight * aspect;
             return new Vector3(0.5f + 0.5f * x / halfWidth, 0.5f + 0.5f * y / halfHeight, z);
-        }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Transform t = transform;
-            Vector3 origin = t.position, right = t.right, up = t.up, forward = t.forward;
-            float halfHeight = HalfHeightAtUnitDistance() * position.z;
-            float x = (position.x - 0.5f) * 2f * halfHeight * aspect;
-            float y = (position.y - 0.5f) * 2f * halfHeight;
-            float z = position.z;
-            return new Vector3(
-                origin.x + right.x * x + up.x * y + forward.x * z,
-                origin.y + right.y * x + up.y * y + forward.y * z,
-                origin.z + right.z * x + up.z * y + forward.z * z);
         }
     }
 

@@ -33,11 +33,6 @@ namespace UnityEngine
             floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return floats.TryGetValue(name, out float value) ? value : 0f;
-        }
-
         public void SetFloatArray(string name, float[] values)
         {
             floatArrays[name] = (float[])values.Clone();
@@ -51,11 +46,6 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value)
         {
             textures[name] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            return textures.TryGetValue(name, out Texture value) ? value : null;
         }
     }
 }

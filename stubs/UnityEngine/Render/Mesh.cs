@@ -12,22 +12,10 @@ namespace UnityEngine
         internal MeshFilter instanceOwner;
         private bool dynamic;
 
-        public Vector3[] vertices
-        {
-            get { return (Vector3[])vertexArray.Clone(); }
-            set { vertexArray = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
-
         public int[] triangles
         {
             get { return (int[])triangleArray.Clone(); }
             set { triangleArray = value == null ? new int[0] : (int[])value.Clone(); }
-        }
-
-        public Vector3[] normals
-        {
-            get { return (Vector3[])normalArray.Clone(); }
-            set { normalArray = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
         }
 
         public int vertexCount

@@ -55,8 +55,6 @@ namespace UnityEngine
 
         public Color startColor = new Color(1f, 1f, 1f, 1f);
         public Color endColor = new Color(1f, 1f, 1f, 1f);
-        public float startWidth = 1f;
-        public float endWidth = 1f;
 
         public int positionCount
         {

@@ -6,14 +6,11 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        ARGB32 = 5,
-        RGB24 = 3,
         RGBA32 = 4
     }
 
     public enum FilterMode
     {
-        Point,
         Bilinear,
         Trilinear
     }
@@ -31,11 +28,6 @@ namespace UnityEngine
 
         public FilterMode filterMode = FilterMode.Bilinear;
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-
-        public int width
-        {
-            get { return widthField; }
-        }
 
         public int height
         {
@@ -78,16 +70,6 @@ namespace UnityEngine
             }
         }
 
-        public Color[] GetPixels()
-        {
-            return (Color[])pixels.Clone();
-        }
-
-        public void SetPixels(Color[] colors)
-        {
-            Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-        }
-
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
         {
         }
@@ -122,11 +104,6 @@ namespace UnityEngine
             heightField = height;
             depthField = depth;
             pixels = new Color[width * height * depth];
-        }
-
-        public int depth
-        {
-            get { return depthField; }
         }
 
         public void SetPixel(int x, int y, int z, Color color)
@@ -174,11 +151,6 @@ namespace UnityEngine
             }
         }
 
-        public int depth
-        {
-            get { return layers.Length; }
-        }
-
         public void SetPixels32(Color32[] colors, int arrayElement)
         {
             Array.Copy(colors, layers[arrayElement], Math.Min(colors.Length, layers[arrayElement].Length));
@@ -194,13 +166,11 @@ namespace UnityEngine.Experimental.Rendering
 {
     public enum GraphicsFormat
     {
-        R8G8B8A8_SRGB = 8,
-        R8G8B8A8_UNorm = 4
+        R8G8B8A8_SRGB = 8
     }
 
     public enum TextureCreationFlags
     {
-        None = 0,
-        MipChain = 1
+        None = 0
     }
 }

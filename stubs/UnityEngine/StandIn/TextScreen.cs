@@ -9,11 +9,6 @@ namespace StandIn
 {
     public static class TextScreen
     {
-        public static void BeginGUI()
-        {
-            GUI.records.Clear();
-        }
-
         public static string Render()
         {
             StringBuilder screen = new StringBuilder();

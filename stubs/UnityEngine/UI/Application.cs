@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Application paths, Resources.Load and TextAsset.
 using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
@@ -20,11 +19,6 @@ namespace UnityEngine
         {
         }
 
-        public TextAsset(string text)
-        {
-            data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(string name, byte[] data)
         {
             this.name = name;
@@ -34,11 +28,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return (byte[])data.Clone(); }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(data); }
         }
     }
 

@@ -25,7 +25,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Slider : Behaviour
@@ -33,18 +32,6 @@ namespace UnityEngine.UI
         private float valueField;
         private float minValueField;
         private float maxValueField = 1f;
-
-        public float minValue
-        {
-            get { return minValueField; }
-            set { minValueField = value; this.value = valueField; }
-        }
-
-        public float maxValue
-        {
-            get { return maxValueField; }
-            set { maxValueField = value; this.value = valueField; }
-        }
 
         public float value
         {
