@@ -1,6 +1,5 @@
 // The example's scene: what a Unity scene would hold, built in code. The assets (profiles, materials,
 // sounds, heightmap) are made here in their plainest working form; sounds and art are blank.
-using System.Collections.Generic;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
@@ -78,14 +77,9 @@ public partial class SceneBuilder
         return gameObject;
     }
 
-    static Mesh blankMesh()
-    {
-        return new Mesh();
-    }
-
     public static void visible(GameObject gameObject)
     {
-        gameObject.AddComponent<MeshFilter>().sharedMesh = blankMesh();
+        gameObject.AddComponent<MeshFilter>().sharedMesh = new Mesh();
         gameObject.AddComponent<MeshRenderer>();
     }
 

@@ -13,9 +13,6 @@ namespace StandIn
 {
     public static class Engine
     {
-        // When true, a frame that took less wall time than Time.fixedDeltaTime sleeps the rest.
-        public static bool realTime = true;
-
         internal static double timeNow;
 
         private static List<GameObject> objects = new List<GameObject>();
@@ -102,13 +99,11 @@ namespace StandIn
             timeNow += Time.m_deltaTime;
             Time.m_frameCount++;
 
-            if (realTime)
+            // Frames keep to real time: one that took less wall time than a frame sleeps the rest.
+            double left = Time.m_fixedDeltaTime * 1000.0 - wall.Elapsed.TotalMilliseconds;
+            if (left > 0)
             {
-                double left = Time.m_fixedDeltaTime * 1000.0 - wall.Elapsed.TotalMilliseconds;
-                if (left > 0)
-                {
-                    Thread.Sleep(TimeSpan.FromMilliseconds(left));
-                }
+                Thread.Sleep(TimeSpan.FromMilliseconds(left));
             }
         }
 
