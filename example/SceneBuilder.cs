@@ -174,6 +174,7 @@ public partial class SceneBuilder
         model.AddComponent<Animator>();
         visible(model);
         IKControl ik = model.AddComponent<IKControl>();
+        ik.ikActive = true;
         ik.rightHandHolding = child(model, "Right hand", new Vector3(0.3f, 1.3f, 0.4f)).transform;
         ik.leftHandHolding = child(model, "Left hand", new Vector3(-0.3f, 1.3f, 0.4f)).transform;
         ik.center = child(model, "Between hands", new Vector3(0, 1.3f, 0.45f)).transform;

@@ -33,6 +33,7 @@ public class CollectibleItem : InteractableObject
         // Colliders are off while held so the item does not collide with the player.
         setCollider(false, transform);
         IKControl ik = fairy.GetComponent<IKControl>();
+        ik.setTarget(true);
 
         // Item Visual
         if (holdingParent == HoldingParent.rightHand)

@@ -17,6 +17,7 @@ public class InteractableReel : InteractableObject
 
     void Update()
     {
+        rotateRoll();
     }
 
     private void rotateRoll()

@@ -11,16 +11,17 @@ public class PlayerForce : MonoBehaviour
     public int direction = 1;
 
     private float pushingSpeed = 3f;
+    private bool blocked;
 
     private void OnTriggerEnter(Collider other)
     {
+        blocked |= other.gameObject.tag.Equals("Blocker");
         if (other.gameObject.tag.Equals("Player") || other.gameObject.tag.Equals("Blocker"))
         {
             // Will stop the object from continuing if the player does not continue pushing it. 
             if (vehicleFollowSpline != null && vehicleFollowSpline.attachedToSpline)
             {
-                // A Blocker only stops the vehicle on entry. A Player still inside restarts it on
-                // the next stay.
+                // A Blocker keeps the vehicle stopped while it overlaps, even if the player pushes.
                 vehicleFollowSpline.metersPerSecond = 0;
             }
         }
@@ -28,7 +29,7 @@ public class PlayerForce : MonoBehaviour
 
     private void OnTriggerStay(Collider other)
     {
-        if (!other.gameObject.tag.Equals("Player"))
+        if (!other.gameObject.tag.Equals("Player") || blocked)
         {
             return;
         }
@@ -43,6 +44,7 @@ public class PlayerForce : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
+        blocked &= !other.gameObject.tag.Equals("Blocker");
         if (other.gameObject.tag.Equals("Player"))
         {
             // Will stop the object from continuing if the player does not continue pushing it. 

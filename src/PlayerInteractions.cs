@@ -79,6 +79,7 @@ public class PlayerInteractions : MonoBehaviour
             // frame the object stays under the crosshair.
             if (selectedObject == null || hit.transform.GetInstanceID() != selectedObject.GetInstanceID())
             {
+                selectedObject?.GetComponent<InteractableObject>()?.onDeselection.Invoke();
                 selection.select();
                 selection.onSelection.Invoke();
             }

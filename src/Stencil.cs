@@ -51,7 +51,7 @@ public class Stencil
                 for (int j = yMove; j <= width * 2 + yMove; j++) {
                     if (shape == shape.Rectangle) {
                         //outlines
-                        if (i == 0 || i == length - 1 || j == 0 || j == length - 1) {
+                        if (i == -length || i == length || j == yMove || j == width * 2 + yMove) {
                             influence = 0.5f;
                         }
                         else {

@@ -94,10 +94,9 @@ public class TerrainEditor : MonoBehaviour
             distance += Input.mouseScrollDelta.y * 0.25f;
         }
         if (Input.GetKey(KeyCode.LeftControl)) {
-            // The scroll delta is rounded and cast to byte before adding, so scrolling down wraps
-            // around and the clamp then limits the result to MarchingCubes.maxValue.
-            amount += (byte)Mathf.RoundToInt(Input.mouseScrollDelta.y);
-            amount = (byte)Mathf.Clamp(amount, 0, MarchingCubes.maxValue);
+            // The scroll delta is rounded and added before the clamp, so the amount stops at 0 and
+            // at MarchingCubes.maxValue.
+            amount = (byte)Mathf.Clamp(amount + Mathf.RoundToInt(Input.mouseScrollDelta.y), 0, MarchingCubes.maxValue);
         }
 
         // Shift-scroll also changes the radius; the Range attribute limits only the inspector, not

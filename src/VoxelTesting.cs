@@ -23,9 +23,10 @@ public class VoxelTesting : MonoBehaviour
         _mapGenerator = GameObject.FindGameObjectWithTag("VoxelMapHandler").GetComponent<MapGenerator>();
         if (_mapGenerator.chunksMap.Count > 0)
         {
-            // Current is read before MoveNext, so this gives the default key, (0,0,0), and throws
-            // if that chunk does not exist.
-            _mapChunk = _mapGenerator.chunksMap[ _mapGenerator.chunksMap.Keys.GetEnumerator().Current];
+            // The first key of the map; Current is read after MoveNext.
+            var keys = _mapGenerator.chunksMap.Keys.GetEnumerator();
+            keys.MoveNext();
+            _mapChunk = _mapGenerator.chunksMap[keys.Current];
         }
     }
 

@@ -183,7 +183,7 @@ public class VoxelTool : CollectibleItem
         optimizedTransform.rotation = cameraPos.rotation;
         Vector3 projectedRotation = optimizedTransform.localRotation.eulerAngles;
         //Drop vertical rotation below 12 degree
-        if (Mathf.Abs(projectedRotation.x) < 12)
+        if (Mathf.Abs(projectedRotation.x > 180 ? projectedRotation.x - 360 : projectedRotation.x) < 12)
         {
             optimizedTransform.localRotation = Quaternion.Euler(new Vector3(0, projectedRotation.y, projectedRotation.z));
         }

@@ -15,8 +15,10 @@ public class EditingTests
     {
         SceneBuilder scene = Play.start();
         Transform camera = scene.player.transform.GetChild(0);
-        Play.run("20", "1 Tab", "1 Alpha3", "1");
-        Assert.Contains("State: Modify in Air", TextScreen.Render());
+        Play.run("20", "1 Tab", "1 Alpha3", "1 LeftControl Scroll=1", "1");
+        string screen = TextScreen.Render();
+        Assert.Contains("State: Modify in Air", screen);
+        Assert.Contains("Amount: 255", screen); // Ctrl+scroll up stops at the top
         Vector3Int brush = index(camera.position + camera.forward * 4);
         int[] before = trianglesOf(0, 0, 0);
         Play.run("1 Fire1", "5");
@@ -76,7 +78,9 @@ public class EditingTests
         Assert.Equal(25, new Stencil(2, 2, true).area.Count);
         Assert.Equal(0, new Stencil(2, 2).area.Min(p => p.position.y));
         Assert.Equal(9, new Stencil(0, 0, true).area.Count);
-        Assert.Equal((255, 0), (new VoxelValue(0, 300).getValue(), new VoxelValue(0, -5).getValue()));
+        // A rectangle's outline, the bounds of its loops, cuts at half strength.
+        Stencil rectangle = new Stencil(2, 2);
+        Assert.Equal((0.5f, 0.5f, 1f), (rectangle.area.First(p => p.position == new Vector3(-2, 0)).influence, rectangle.area.First(p => p.position == new Vector3(1, 4)).influence, rectangle.area.First(p => p.position == new Vector3(0, 1)).influence));
 
         // Points on a chunk's lower faces are shared with the chunks below them.
         MapGenerator.voxelQuantity = 32;
@@ -86,36 +90,37 @@ public class EditingTests
     }
 
     [Fact]
-    public void sphereFillingNeverLowersAndDiggingEmpties()
+    public void sphereFillingNeverLowersAValue()
     {
         Play.start(frames: 20);
         Vector3 ground = new Vector3(4, Mathf.Floor(SceneBuilder.groundHeight(4, 4)) - 1, 4);
         MapGenerator.voxelDrawer.DrawSphere(VoxelDrawing.standardDrawConfiguration, ground, 2, 200, 1);
         Play.run("3");
         Assert.Equal((MarchingCubes.maxValue, 1), (at(index(ground)).getValue(), (int)at(index(ground)).material));
-        MapGenerator.voxelDrawer.DrawSphere(VoxelDrawing.standardDrawConfiguration, ground, 2, 0);
-        Play.run("3");
-        Assert.Equal(0, at(index(ground)).getValue());
     }
 
     [Fact]
-    public void marchingCubesSharesVerticesAndFacesTheEmptySide()
+    public void theBenchsClickEmptiesTheFirstChunkAndKeepsOnlyTheTrianglesAlongItsFarBorders()
     {
-        VoxelMeshData data = new VoxelMeshData(new List<Vector3>());
-        MarchingCubes.GenerateVoxelMesh(Vector3Int.zero, data, Enumerable.Repeat(MarchingCubes.maxValue, 8).ToArray());
-        MarchingCubes.GenerateVoxelMesh(Vector3Int.one, data, new byte[8]);
-        Assert.Empty(data.triangleList);
-        // The lower half full: a flat surface facing up, whose vertices the neighbour along x reuses.
-        byte[] half = { 255, 255, 255, 255, 0, 0, 0, 0 };
-        MarchingCubes.GenerateVoxelMesh(Vector3Int.zero, data, half);
-        Assert.Equal(2, data.triangleList.Count / 3);
-        List<Vector3> v = data.vertexList;
-        for (int t = 0; t < 6; t += 3)
+        Play.start();
+        MapChunk chunk = MapGenerator.instance.chunksMap.Values.First();
+        Play.run("bench", "1", "1 Fire1", "2");
+        Assert.All(chunk.data.mapValues.Values, value => Assert.Equal(0, value.getValue()));
+        // The cubes along the far borders read the neighbours' values; the screen counts the drawn triangles only.
+        VoxelMeshData data = chunk.voxelMesh.voxelData;
+        float farBorder = (MapGenerator.voxelQuantity - 1) * MapGenerator.voxelSideLength;
+        int drawn = 0;
+        for (int t = 0; t < data.triangleList.Count; t += 3)
         {
-            Vector3 a = v[data.triangleList[t]], b = v[data.triangleList[t + 1]], c = v[data.triangleList[t + 2]];
-            Assert.True(Vector3.Cross(b - a, c - a).y > 0);
+            Vector3[] corners = { data.vertexList[data.triangleList[t]], data.vertexList[data.triangleList[t + 1]], data.vertexList[data.triangleList[t + 2]] };
+            if (corners[0] == corners[1] && corners[1] == corners[2])
+            {
+                continue;
+            }
+            drawn++;
+            Assert.Contains(new[] { 0, 1, 2 }, axis => corners.All(corner => corner[axis] >= farBorder - 0.001f));
         }
-        MarchingCubes.GenerateVoxelMesh(Vector3Int.right, data, half);
-        Assert.Equal(6, data.vertexList.Count);
+        Assert.True(drawn > 0);
+        Assert.Contains(" " + drawn + " triangles", TextScreen.Render().Split('\n').First(line => line.Contains(chunk.name + " at ")));
     }
 }

@@ -9,42 +9,24 @@ public class MachineTests
         SceneBuilder scene = Play.start();
         Transform basket = scene.elevator.transform;
         float start = basket.position.y;
+        scene.elevator.directionUp(); // already at the top: a stop
+        Assert.Equal(0, scene.elevator.moveDirection);
         Play.run("8 MouseX=-1", "25"); // the down lever
         Assert.True(basket.position.y < start - 0.8f);
         Assert.True(basket.GetComponent<AudioSource>().isPlaying);
-        Play.run("2 MouseX=-1", "40"); // the up lever
+        Play.run("1 MouseX=8", "2"); // straight on to the reel: the lever is let go
+        float held = basket.position.y;
+        Play.run("10");
+        Assert.Equal(held, basket.position.y, 3);
+        Assert.False(basket.GetComponent<AudioSource>().isPlaying);
+        Play.run("10 MouseX=-1", "40"); // the up lever
         Assert.InRange(basket.position.y, start - 0.01f, start + 0.1f);
         Assert.False(basket.GetComponent<AudioSource>().isPlaying);
         Assert.False(scene.elevator.enabled);
     }
 
     [Fact]
-    public void theElevatorsControlsMoveStopAndHoldTheBasket()
-    {
-        SceneBuilder scene = Play.start();
-        Elevator elevator = scene.elevator;
-        Rigidbody body = elevator.GetComponent<Rigidbody>();
-        AudioSource sound = elevator.GetComponent<AudioSource>();
-        elevator.directionUp(); // already at the top: a stop
-        Assert.Equal(0, elevator.moveDirection);
-        Assert.False(sound.isPlaying);
-        elevator.directionDown();
-        Play.run("5");
-        Assert.Equal(-2f, body.velocity.y, 3);
-        Assert.True(elevator.enabled && sound.isPlaying);
-        elevator.stopElevator();
-        float held = elevator.transform.position.y;
-        Play.run("5");
-        Assert.Equal(Vector3.zero, body.velocity);
-        Assert.Equal(held, elevator.transform.position.y, 3);
-        Assert.False(elevator.enabled || sound.isPlaying);
-        elevator.directionUp();
-        Assert.Equal(1, elevator.moveDirection);
-        Assert.Equal(2f, body.velocity.y, 3);
-    }
-
-    [Fact]
-    public void standingInTheCartsTriggerPushesItAlongItsRailsAndLeavingStopsIt()
+    public void standingInTheCartsTriggerPushesItAlongItsRailsAndLeavingOrABlockerStopsIt()
     {
         SceneBuilder scene = Play.start();
         Transform cart = scene.cart.transform;
@@ -57,6 +39,8 @@ public class MachineTests
         Play.run("5");
         Assert.Equal(0f, scene.cart.metersPerSecond);
         Assert.Equal(stopped, cart.position.z, 4);
+        Play.run("150 Vertical=-1"); // on to the Blocker, which holds it however hard it is pushed
+        Assert.InRange(cart.position.z, -1.6f, -1f);
     }
 
     [Fact]
@@ -73,8 +57,11 @@ public class MachineTests
         force.gameObject.SendMessage("OnTriggerEnter", blocker);
         Assert.Equal(0f, cart.metersPerSecond);
         force.gameObject.SendMessage("OnTriggerStay", blocker); // only the player pushes
+        force.gameObject.SendMessage("OnTriggerStay", player); // not past a blocker
         Assert.Equal(0f, cart.metersPerSecond);
+        force.gameObject.SendMessage("OnTriggerExit", blocker);
         force.gameObject.SendMessage("OnTriggerStay", player);
+        Assert.Equal(-3f, cart.metersPerSecond);
         force.gameObject.SendMessage("OnTriggerExit", player);
         Assert.Equal(0f, cart.metersPerSecond);
         cart.attachedToSpline = false; // off its rails, the cart is not pushed

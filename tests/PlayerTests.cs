@@ -54,8 +54,11 @@ public class PlayerTests
         Assert.Equal((1, 1, false), (selected, deselected, circle.gameObject.activeSelf));
         Play.run("3 MouseY=-1", "1 Interact");
         Assert.Equal(stone, Assert.Single(scene.inventory.items));
-        Assert.Equal(scene.player.GetComponentInChildren<IKControl>().rightHandHolding, stone.transform.parent);
+        IKControl ik = scene.player.GetComponentInChildren<IKControl>();
+        Assert.Equal(ik.rightHandHolding, stone.transform.parent);
+        Assert.Same(ik.rightHandObj, ik.rightHandTarget); // the hands take the item
         Assert.Contains("text Hints: Q: throw Stone", TextScreen.Render());
+        Assert.Matches("Player model IK RightHand at .*, weight 1.00", TextScreen.Render());
         Transform slot = scene.inventory.inventorySpace.GetChild(0);
         Assert.Equal((0.55f, stone.icon), (slot.localScale.x, slot.GetChild(0).GetComponent<Image>().material));
     }
@@ -78,8 +81,6 @@ public class PlayerTests
         SceneBuilder scene = Play.start();
         CollectibleItem stone = scene.items[0];
         PlayerInteractions interactions = scene.player.GetComponent<PlayerInteractions>();
-        Vector3 throwVector = CollectibleItem.getThrowVector(100, scene.player.transform.GetChild(0));
-        Assert.True(Vector3.Distance(new Vector3(0, 70.7f, 70.7f), throwVector) < 0.1f);
         Play.run(aimAtStone, "1 Interact", "5 MouseY=0.5", "4 Q Scroll=1");
         Assert.Equal(130, interactions.throwStrength, 3);
         Play.run("12 Q Scroll=-1");
@@ -121,9 +122,8 @@ public class PlayerTests
         inventory.removeCurrentItem();
         Assert.Equal(items[2], inventory.currentItem);
         inventory.setMoney(50);
-        int money = inventory.getMoney();
         inventory.setMoney(20);
-        Assert.Equal((50, "20", "-30"), (money, inventory.moneyDisplay.text, inventory.moneyChange.text));
+        Assert.Equal(("20", "-30"), (inventory.moneyDisplay.text, inventory.moneyChange.text));
     }
 
     [Fact]

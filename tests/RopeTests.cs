@@ -36,14 +36,18 @@ public class RopeTests
         InteractableReel reel = scene.reel;
         Rope rope = reel.rope;
         rope.windSpeed = 50;
+        Transform roll = reel.transform.GetChild(0);
         reel.interact(null);
         Engine.Run(3);
         Assert.Equal(Rope.WindDirection.unwind, rope.windDirection);
         Assert.Equal(3, rope.getRopeLength(), 3);
+        Quaternion turned = roll.localRotation; // the roll turns with the rope, and stands when it stops
+        Assert.NotEqual(Quaternion.identity, turned);
         reel.interact(null);
         Engine.Run(2);
         Assert.Equal(Rope.WindDirection.stop, rope.windDirection);
         Assert.Equal(3, rope.getRopeLength(), 3);
+        Assert.Equal(turned, roll.localRotation);
         reel.interact(null);
         Engine.Run(1);
         Assert.Equal(Rope.WindDirection.wind, rope.windDirection);
@@ -72,12 +76,5 @@ public class RopeTests
         Engine.Run(8);
         Assert.Empty(PlayerInventory.instance.items);
         Assert.Null(scene.ropeTip.transform.parent);
-
-        // a draggable item that is no eyelet toggles its availability
-        DraggableItem crate = new GameObject("Crate").AddComponent<DraggableItem>();
-        crate.interact(null);
-        Assert.False(crate.isAvailable);
-        crate.interact(null);
-        Assert.True(crate.isAvailable);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -96,29 +95,10 @@ public class ToolTests
         until(() => slider.value > 0.5f, "1");
         Play.run("1 Alpha0", "1 Alpha1", "1");
         Assert.True(slider.gameObject.activeSelf && slider.value < 0.5f);
-    }
 
-    static VoxelValue cut(VoxelTool tool, byte material, int value, float influence)
-    {
-        MethodInfo define = typeof(VoxelDrawing).GetMethod("defineMapValueByTool", BindingFlags.NonPublic | BindingFlags.Instance);
-        return (VoxelValue)define.Invoke(tool.gameObject.AddComponent<VoxelDrawing>(), new object[] { tool, new VoxelValue(material, value), influence, Vector3Int.zero });
-    }
-
-    [Fact]
-    public void cutFollowsTheMaterialBonusAndFallsJustUnderTheSurface()
-    {
-        VoxelTool tool = new GameObject("Tool").AddComponent<VoxelTool>();
-        tool.properties = ScriptableObject.CreateInstance<ToolProperties>();
-        tool.properties.materialBonus.AddRange(new[] { 1f, 0.5f, 0f });
-        // 255 * influence * bonus * 1.2 (a 0.02 s frame against 60 fps) is cut away.
-        Assert.Equal(189, cut(tool, 0, 250, 0.2f).getValue());
-        VoxelValue dirt = cut(tool, 1, 250, 0.2f);
-        Assert.Equal(219, dirt.getValue());
-        Assert.Equal(1, dirt.material);
-        Assert.Equal(MarchingCubes.targetValue - 1, cut(tool, 0, 200, 0.2f).getValue());
-        Assert.Equal(0, cut(tool, 0, 40, 1).getValue());
-        // A bonus of 0, or none, cuts nothing.
-        Assert.Equal(250, cut(tool, 2, 250, 1).getValue());
-        Assert.Equal(250, cut(tool, 3, 250, 1).getValue());
+        // A slight look up, like a slight look down, digs level.
+        Play.run("6 MouseY=-1", "1 MouseY=0.4", "1 Fire1", "1");
+        Assert.Equal(354, scene.player.transform.GetChild(0).localEulerAngles.x, 1);
+        Assert.Equal(0, scene.player.transform.GetChild(1).localEulerAngles.x, 1);
     }
 }

@@ -27,9 +27,9 @@ namespace UnityEngine
     {
         private Dictionary<string, bool> bools = new Dictionary<string, bool>();
         private Dictionary<string, float> floats = new Dictionary<string, float>();
-        private Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
+        internal Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
         private Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
-        private Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
+        internal Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
         private Dictionary<AvatarIKGoal, float> ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
         private Dictionary<AvatarIKHint, Vector3> hintPositions = new Dictionary<AvatarIKHint, Vector3>();
         private Dictionary<AvatarIKHint, float> hintWeights = new Dictionary<AvatarIKHint, float>();

@@ -61,13 +61,30 @@ namespace StandIn
                     continue;
                 }
                 string line = "  " + renderer.name + " at " + Format(renderer.transform.position);
+                if (renderer.transform.localEulerAngles != Vector3.zero)
+                {
+                    line += " turned " + Format(renderer.transform.localEulerAngles);
+                }
                 MeshFilter filter = renderer.GetComponent<MeshFilter>();
                 if (filter != null && filter.sharedMesh != null)
                 {
                     Mesh mesh = filter.sharedMesh;
-                    line += ": " + mesh.vertexCount + " vertices, " + mesh.triangleArray.Length / 3 + " triangles";
+                    // Removed triangles keep their slots, with all three indices the same vertex, and draw nothing.
+                    int drawn = 0;
+                    for (int t = 0; t < mesh.triangleArray.Length; t += 3)
+                    {
+                        drawn += mesh.triangleArray[t] == mesh.triangleArray[t + 1] && mesh.triangleArray[t] == mesh.triangleArray[t + 2] ? 0 : 1;
+                    }
+                    line += ": " + mesh.vertexCount + " vertices, " + drawn + " triangles";
                 }
                 screen.AppendLine(line);
+            }
+            foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+            {
+                foreach (KeyValuePair<AvatarIKGoal, Vector3> goal in animator.ikPositions)
+                {
+                    screen.AppendLine("  " + animator.name + " IK " + goal.Key + " at " + Format(goal.Value) + ", weight " + Format(animator.ikPositionWeights[goal.Key]));
+                }
             }
             return screen.ToString();
         }
