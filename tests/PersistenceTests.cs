@@ -68,7 +68,8 @@ public class PersistenceTests
         Assert.True(MapGenerator.instance.chunksMap[Vector3Int.zero].GetComponent<MeshFilter>().sharedMesh.vertexCount > 0);
     }
 
-    // A new run of the program starts every static afresh, MapChunkData's key counter included.
+    // Play.start begins as a new run of the program would: a chunk's save key follows its chunk id, so a later run's
+    // chunk can't take the key of a loaded one.
     [Fact]
     public void aNewRunLoadsTheEarlierMapWalksOnSavesAndAThirdRunHasAllOfIt()
     {
@@ -82,6 +83,7 @@ public class PersistenceTests
         log += logOf("30", "1 F5", "1");
         List<Vector3Int> saved = MapGenerator.instance.chunksMap.Keys.ToList();
         Assert.True(saved.Count > firstCount);
+        Assert.All(PersistenceManager.saveObjects, pair => Assert.True(!(pair.Value is MapChunkData chunk) || pair.Key == "MapChunk" + chunk.ChunkID));
         Play.start();
         log += logOf("1 F9", "1");
         Assert.Subset(MapGenerator.instance.chunksMap.Keys.ToHashSet(), saved.ToHashSet());

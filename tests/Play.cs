@@ -9,7 +9,7 @@ public static class Play
 {
     public static SceneBuilder start(GenerationType generateFrom = GenerationType.noise, Texture2D heightmap = null, int chunkCount = 1, int frames = 5)
     {
-        // The game's statics outlive a scene, as they would a new run of the program.
+        // The game's statics outlive a scene, so they start afresh here, as in a new run of the program.
         MapGenerator.isMapBusy = false;
         MapGenerator.isMapLoaded = false;
         PersistenceManager.saveObjects.Clear();
