@@ -75,7 +75,7 @@ namespace UnityEngine
             foreach (float capY in new[] { lowY, highY })
             {
                 Vector3 capCenter = new Vector3(c.x, capY, c.z);
-                if (SphereCollider.RaySphere(origin, dir, capCenter, r, out float t) && t < best)
+                if (RaySphere(origin, dir, capCenter, r, out float t) && t < best)
                 {
                     Vector3 p = origin + dir * t;
                     bool onCap = capY == lowY ? p.y <= lowY + 1e-4f : p.y >= highY - 1e-4f;
@@ -93,6 +93,30 @@ namespace UnityEngine
             distance = best;
             normal = bestNormal;
             return true;
+        }
+
+        // Entry distance of a ray (normalized dir) into a sphere; false when the origin is inside or it misses.
+        private static bool RaySphere(Vector3 origin, Vector3 dir, Vector3 c, float r, out float t)
+        {
+            t = 0f;
+            Vector3 oc = origin - c;
+            float cc = Vector3.Dot(oc, oc) - r * r;
+            if (cc <= 0f)
+            {
+                return false;
+            }
+            float b = Vector3.Dot(oc, dir);
+            if (b >= 0f)
+            {
+                return false;
+            }
+            float disc = b * b - cc;
+            if (disc < 0f)
+            {
+                return false;
+            }
+            t = -b - (float)Math.Sqrt(disc);
+            return t >= 0f;
         }
 
         public CollisionFlags Move(Vector3 motion)
