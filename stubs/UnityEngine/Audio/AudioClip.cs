@@ -4,7 +4,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         private int samplesField;
-        private int channelsField;
         private int frequencyField;
 
         private AudioClip()
@@ -21,7 +20,6 @@ namespace UnityEngine
             AudioClip clip = new AudioClip();
             clip.name = name;
             clip.samplesField = lengthSamples;
-            clip.channelsField = channels;
             clip.frequencyField = frequency;
             return clip;
         }

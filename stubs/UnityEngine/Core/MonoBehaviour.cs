@@ -24,7 +24,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
-        internal IEnumerator m_routine;
         internal string m_methodName;
         internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal bool m_done;
@@ -170,7 +169,6 @@ namespace UnityEngine
             }
             Coroutine c = new Coroutine();
             c.m_owner = this;
-            c.m_routine = routine;
             c.m_methodName = methodName;
             c.m_stack.Push(routine);
             m_coroutines.Add(c);

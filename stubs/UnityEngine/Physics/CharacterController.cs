@@ -13,7 +13,6 @@ namespace UnityEngine
         private float m_SlopeLimit = 45f;
         private bool m_IsGrounded;
         private Vector3 m_Velocity;
-        private CollisionFlags m_CollisionFlags;
 
         public float height { get { return m_Height; } set { m_Height = value; } }
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
@@ -229,7 +228,6 @@ namespace UnityEngine
 
             self.position = pos;
             m_IsGrounded = grounded;
-            m_CollisionFlags = flags;
             float dt = Time.deltaTime;
             m_Velocity = dt > 0f ? (pos - start) / dt : Vector3.zero;
             return flags;

@@ -5,9 +5,7 @@ namespace UnityEngine
 {
     public class Material : Object
     {
-        private Dictionary<string, float> floats = new Dictionary<string, float>();
         private Dictionary<string, float[]> floatArrays = new Dictionary<string, float[]>();
-        private Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
         internal Renderer instanceOwner;
 
         public Color color = new Color(1f, 1f, 1f, 1f);
@@ -20,8 +18,6 @@ namespace UnityEngine
         {
             name = source.name;
             color = source.color;
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
             foreach (var pair in source.floatArrays)
             {
                 floatArrays[pair.Key] = (float[])pair.Value.Clone();
@@ -30,7 +26,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value)
         {
-            floats[name] = value;
         }
 
         public void SetFloatArray(string name, float[] values)
@@ -45,7 +40,6 @@ namespace UnityEngine
 
         public void SetTexture(string name, Texture value)
         {
-            textures[name] = value;
         }
     }
 }

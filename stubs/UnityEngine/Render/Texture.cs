@@ -138,22 +138,14 @@ namespace UnityEngine
 
     public class Texture2DArray : Texture
     {
-        private Color32[][] layers;
-
         public Texture2DArray(int width, int height, int depth, TextureFormat textureFormat, bool mipChain)
         {
             widthField = width;
             heightField = height;
-            layers = new Color32[depth][];
-            for (int i = 0; i < depth; i++)
-            {
-                layers[i] = new Color32[width * height];
-            }
         }
 
         public void SetPixels32(Color32[] colors, int arrayElement)
         {
-            Array.Copy(colors, layers[arrayElement], Math.Min(colors.Length, layers[arrayElement].Length));
         }
 
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
