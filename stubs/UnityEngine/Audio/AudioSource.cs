@@ -4,9 +4,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         private bool playing;
-        private bool paused;
         private float startTime;
-        private float pausedPosition;
         internal AudioClip oneShotClip;
         internal float oneShotEnd;
         internal float oneShotVolume;
@@ -25,7 +23,7 @@ namespace UnityEngine
         {
             get
             {
-                if (!playing || paused || clip == null)
+                if (!playing || clip == null)
                 {
                     return false;
                 }
@@ -37,10 +35,6 @@ namespace UnityEngine
         {
             get
             {
-                if (paused)
-                {
-                    return pausedPosition;
-                }
                 if (!isPlaying)
                 {
                     return 0f;
@@ -51,14 +45,7 @@ namespace UnityEngine
             }
             set
             {
-                if (paused)
-                {
-                    pausedPosition = value;
-                }
-                else
-                {
-                    startTime = Time.time - value;
-                }
+                startTime = Time.time - value;
             }
         }
 
@@ -69,14 +56,12 @@ namespace UnityEngine
                 return;
             }
             playing = true;
-            paused = false;
             startTime = Time.time;
         }
 
         public void Stop()
         {
             playing = false;
-            paused = false;
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
