@@ -6,9 +6,7 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force = 0,
-        Acceleration = 5,
-        Impulse = 1,
-        VelocityChange = 2
+        Acceleration = 5
     }
 
     [Flags]
@@ -28,7 +26,6 @@ namespace UnityEngine
         private Vector3 m_Velocity;
         private Vector3 m_AngularVelocity;
         private float m_Mass = 1f;
-        private float m_Drag;
         private float m_AngularDrag = 0.05f;
         private bool m_UseGravity = true;
         private bool m_IsKinematic;
@@ -91,12 +88,6 @@ namespace UnityEngine
                 case ForceMode.Acceleration:
                     m_Velocity += force * Time.fixedDeltaTime;
                     break;
-                case ForceMode.Impulse:
-                    m_Velocity += force / m_Mass;
-                    break;
-                case ForceMode.VelocityChange:
-                    m_Velocity += force;
-                    break;
             }
         }
 
@@ -142,10 +133,6 @@ namespace UnityEngine
             if (m_UseGravity)
             {
                 m_Velocity += Physics.gravity * dt;
-            }
-            if (m_Drag > 0f)
-            {
-                m_Velocity *= Math.Clamp(1f - m_Drag * dt, 0f, 1f);
             }
             if (m_AngularDrag > 0f)
             {
