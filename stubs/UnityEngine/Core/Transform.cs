@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Transform (hierarchy, local and world placement), RectTransform and Space.
-using System.Collections;
 using System.Collections.Generic;
 using StandIn;
 
@@ -10,7 +9,7 @@ namespace UnityEngine
         Self = 1
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_localPosition = Vector3.zero;
         internal Quaternion m_localRotation = Quaternion.identity;
@@ -61,7 +60,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
 
         public Vector3 lossyScale
@@ -72,7 +70,6 @@ namespace UnityEngine
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
-            set { rotation = Quaternion.LookRotation(value); }
         }
 
         public Vector3 right
@@ -113,15 +110,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                m_localRotation = m_localRotation * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
+            m_localRotation = m_localRotation * Quaternion.Euler(eulers);
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self)
@@ -207,11 +196,6 @@ namespace UnityEngine
                 current = next;
             }
             return current;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_children.ToArray().GetEnumerator();
         }
     }
 
