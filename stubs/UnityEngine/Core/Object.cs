@@ -106,7 +106,7 @@ namespace UnityEngine
         }
 
         private static Object CloneObject(Object original, Transform parent, bool hasParent, Vector3? position,
-            Quaternion? rotation, bool worldSpace = false)
+            Quaternion? rotation)
         {
             if (original == null)
             {
@@ -140,22 +140,7 @@ namespace UnityEngine
             Transform s = source.transform;
             if (hasParent && parent != null)
             {
-                if (position.HasValue)
-                {
-                    t.SetParentRaw(parent);
-                    t.position = position.Value;
-                    t.rotation = rotation.Value;
-                }
-                else if (worldSpace)
-                {
-                    t.SetParentRaw(parent);
-                    t.position = s.position;
-                    t.rotation = s.rotation;
-                }
-                else
-                {
-                    t.SetParentRaw(parent);
-                }
+                t.SetParentRaw(parent);
             }
             else
             {
