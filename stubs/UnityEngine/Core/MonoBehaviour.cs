@@ -140,20 +140,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1)
-                ?? Engine.FindMethod(GetType(), methodName, 0);
+            MethodInfo m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
-            object[] args = m.GetParameters().Length == 1 ? new object[] { value } : null;
-            return StartRoutine((IEnumerator)m.Invoke(this, args), methodName);
+            return StartRoutine((IEnumerator)m.Invoke(this, null), methodName);
         }
 
         private Coroutine StartRoutine(IEnumerator routine, string methodName)

@@ -23,7 +23,6 @@ namespace StandIn
         private static Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
 
         private static readonly object[] focusArgs = { true };
-        private static readonly object[] ikArgs = { 0 };
 
         public static void Run(int frames)
         {
@@ -82,15 +81,7 @@ namespace StandIn
             {
                 if (b.m_started && Runs(b))
                 {
-                    MethodInfo ik = FindMethod(b.GetType(), "OnAnimatorIK", 1);
-                    if (ik != null && ik.GetParameters()[0].ParameterType == typeof(int))
-                    {
-                        Call(b, ik, ikArgs);
-                    }
-                    else
-                    {
-                        Call(b, FindMethod(b.GetType(), "OnAnimatorIK", 0), null);
-                    }
+                    Call(b, FindMethod(b.GetType(), "OnAnimatorIK", 0), null);
                 }
             }
             GUI.records.Clear();
