@@ -23,7 +23,6 @@ namespace UnityEngine
         public static float fixedDeltaTime
         {
             get { return m_fixedDeltaTime; }
-            set { m_fixedDeltaTime = value; }
         }
 
         public static int frameCount

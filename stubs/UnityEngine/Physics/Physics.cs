@@ -18,7 +18,6 @@ namespace UnityEngine
         public static Vector3 gravity
         {
             get { return s_Gravity; }
-            set { s_Gravity = value; }
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
