@@ -32,7 +32,7 @@ public class FollowSpline : MonoBehaviour
         transform.position = getPointOnPath(distanceOnPath);
     }
 
-    protected virtual void Update()
+    protected void Update()
     {
         if (followDirection == 0) return;
 

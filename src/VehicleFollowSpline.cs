@@ -26,15 +26,7 @@ public class VehicleFollowSpline : FollowSpline
         if (!attachedToSpline || points.Count == 0) return;
 
         distanceOnPath = Mathf.Clamp(distanceOnPath + metersPerSecond * Time.fixedDeltaTime, 0f, getPathLength());
-        Vector3 target = getPointOnPath(distanceOnPath);
-        if (_rigidbody != null)
-        {
-            _rigidbody.MovePosition(target);
-        }
-        else
-        {
-            transform.position = target;
-        }
+        _rigidbody.MovePosition(getPointOnPath(distanceOnPath));
     }
 
     private float getClosestDistanceOnPath(Vector3 position)
