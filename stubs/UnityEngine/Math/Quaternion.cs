@@ -96,8 +96,6 @@ namespace UnityEngine
             return result >= 360f || result == 0f ? 0f : result;
         }
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
