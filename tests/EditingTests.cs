@@ -109,18 +109,12 @@ public class EditingTests
         // The cubes along the far borders read the neighbours' values; the screen counts the drawn triangles only.
         VoxelMeshData data = chunk.voxelMesh.voxelData;
         float farBorder = (MapGenerator.voxelQuantity - 1) * MapGenerator.voxelSideLength;
-        int drawn = 0;
-        for (int t = 0; t < data.triangleList.Count; t += 3)
+        List<int[]> drawn = MarchingCubesTests.drawnTriangles(data);
+        Assert.NotEmpty(drawn);
+        foreach (int[] triangle in drawn)
         {
-            Vector3[] corners = { data.vertexList[data.triangleList[t]], data.vertexList[data.triangleList[t + 1]], data.vertexList[data.triangleList[t + 2]] };
-            if (corners[0] == corners[1] && corners[1] == corners[2])
-            {
-                continue;
-            }
-            drawn++;
-            Assert.Contains(new[] { 0, 1, 2 }, axis => corners.All(corner => corner[axis] >= farBorder - 0.001f));
+            Assert.Contains(new[] { 0, 1, 2 }, axis => triangle.All(vertex => data.vertexList[vertex][axis] >= farBorder - 0.001f));
         }
-        Assert.True(drawn > 0);
-        Assert.Contains(" " + drawn + " triangles", TextScreen.Render().Split('\n').First(line => line.Contains(chunk.name + " at ")));
+        Assert.Contains(" " + drawn.Count + " triangles", TextScreen.Render().Split('\n').First(line => line.Contains(chunk.name + " at ")));
     }
 }

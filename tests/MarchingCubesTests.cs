@@ -7,7 +7,7 @@ using Xunit;
 
 public class MarchingCubesTests
 {
-    static List<int[]> drawnTriangles(VoxelMeshData data)
+    internal static List<int[]> drawnTriangles(VoxelMeshData data)
     {
         List<int[]> triangles = new List<int[]>();
         for (int i = 0; i < data.triangleList.Count; i += 3)
