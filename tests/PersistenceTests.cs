@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using StandIn;
 using UnityEngine;
 using VoxelEngine.Persistence;
@@ -93,7 +94,7 @@ public class PersistenceTests
     }
 
     [Fact]
-    public void loadingWithoutASaveKeepsTheMapAndResourcesLoadByName()
+    public void loadingWithoutASaveKeepsTheMapResourcesLoadByNameAndNoOtherTypeLoads()
     {
         string file = freshFolders();
         Play.start();
@@ -110,5 +111,8 @@ public class PersistenceTests
         object missing = null;
         Assert.Contains("[error] No file called missing was found.", logOf(() => missing = PersistenceManager.loadResource("missing")));
         Assert.Null(missing);
+        // a file that holds another type than a save's is refused
+        PersistenceManager.save(new System.Collections.ArrayList(), file);
+        Assert.Throws<SerializationException>(() => PersistenceManager.load(file));
     }
 }

@@ -23,7 +23,7 @@ namespace VoxelEngine.Persistence
         public static void save(object data,string path)
         {
             BinaryFormatter bf = createBinaryFormatter();
-            FileStream file = File.Create(path);
+            using FileStream file = File.Create(path);
             bf.Serialize(file, data);
             file.Close();
             Debug.Log("File Saved at "+path);
@@ -42,6 +42,26 @@ namespace VoxelEngine.Persistence
             Vector3IntSerializationSurrogate v3ss = new Vector3IntSerializationSurrogate();
             ss.AddSurrogate(typeof(Vector3Int), new StreamingContext(StreamingContextStates.All), v3ss);
             bf.SurrogateSelector = ss;
+            // A save holds only the map's own types and the collections around them, so no other type can be read
+            // from a changed file.
+            bf.Binder = new SaveTypesBinder();
+        }
+
+        class SaveTypesBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !isSaveType(type)) throw new SerializationException("Not a type of a save: " + typeName);
+                return type;
+            }
+
+            static bool isSaveType(Type type)
+            {
+                if (type.IsArray) return isSaveType(type.GetElementType());
+                if (type.IsPrimitive || type == typeof(string) || type.Assembly == typeof(persistentData).Assembly || type == typeof(Vector3Int)) return true;
+                return type.IsGenericType && type.Namespace == "System.Collections.Generic" && type.GetGenericArguments().All(isSaveType);
+            }
         }
 
 
@@ -59,7 +79,7 @@ namespace VoxelEngine.Persistence
             if (File.Exists(path))
             {
                 BinaryFormatter bf = createBinaryFormatter();
-                FileStream file = File.Open(path, FileMode.Open);
+                using FileStream file = File.Open(path, FileMode.Open);
                 object mapLoaded = bf.Deserialize(file);
                 file.Close();
 
