@@ -404,7 +404,7 @@ public class MapGenerator : MonoBehaviour
     private MapChunk instantiateChunkObject(Vector3Int chunkID)
     {
         GameObject newMapChunkGameObject = Instantiate(MapChunkPreset, 
-            chunkID * (int)mapChunkSize, 
+            HelperFunctions.getWorldPositionOfChunk(chunkID), 
             Quaternion.identity);
         
         newMapChunkGameObject.transform.SetParent(transform);

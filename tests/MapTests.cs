@@ -1,5 +1,6 @@
 using StandIn;
 using UnityEngine;
+using VoxelEngine.Persistence;
 using Xunit;
 
 public class MapTests
@@ -64,6 +65,19 @@ public class MapTests
         Assert.True(MapGenerator.instance.chunksMap[under].hasBeenGenerated);
         Assert.True(MapGenerator.instance.chunksMap[ahead].hasBeenGenerated);
         Assert.True(scene.player.GetComponent<CharacterController>().isGrounded);
+    }
+
+    [Fact]
+    public void chunksOfAFractionalSizeSitSideBySide()
+    {
+        Play.start();
+        // a map whose configuration has 31 voxels of 0.5 to a chunk
+        PersistenceManager.saveObjects.Clear();
+        new MapGeneratorData(GenerationType.noise) { voxelQuantityOption = 31 };
+        MapGenerator.instance.loadMap(PersistenceManager.saveObjects);
+        Play.run("40");
+        Assert.True(MapGenerator.instance.chunksMap.Count > 1);
+        Assert.All(MapGenerator.instance.chunksMap, pair => Assert.Equal((Vector3)pair.Key * 15.5f, pair.Value.transform.position));
     }
 
     [Fact]
