@@ -114,6 +114,7 @@ public class VoxelDrawing : MonoBehaviour
 
         if (!MapGenerator.instance.chunksMap.ContainsKey(chunkID))
         {
+            callCubeZeroEvent = true;
             MapGenerator.isMapBusy = false;
             yield break;
         }
@@ -256,6 +257,7 @@ public class VoxelDrawing : MonoBehaviour
         var cubeChunk = HelperFunctions.getChunkIDFromWorldPoint(pointA);
         if (!MapGenerator.instance.chunksMap.ContainsKey(cubeChunk))
         {
+            callCubeZeroEvent = true;
             MapGenerator.isMapBusy = false;
             yield break;
         }
@@ -524,13 +526,14 @@ public class VoxelDrawing : MonoBehaviour
         {
             if (voxelTool.properties.materialBonus[voxelValue.material] > 0)
             {
-                int cutAwayAmount = Mathf.RoundToInt(Mathf.Clamp((MarchingCubes.maxValue * influence * voxelTool.properties.materialBonus[voxelValue.material]) * multiplyByFramerate, 0, MarchingCubes.maxValue));
+                int cutAwayAmount = Mathf.RoundToInt(Mathf.Clamp((MarchingCubes.maxValue * influence * voxelTool.properties.materialBonus[voxelValue.material]) * multiplyByFramerate, -MarchingCubes.maxValue, MarchingCubes.maxValue));
 
 
                 int cutValue = voxelValue.getValue() - cutAwayAmount;
                 // A cut that would leave the value at or up to 14 above targetValue is pushed to
-                // just below the threshold, so the surface visibly gives way.
-                if (cutValue >= MarchingCubes.targetValue && cutValue < MarchingCubes.targetValue + 15)
+                // just below the threshold, so the surface visibly gives way. A negative influence
+                // adds matter, which is never pushed down.
+                if (cutAwayAmount > 0 && cutValue >= MarchingCubes.targetValue && cutValue < MarchingCubes.targetValue + 15)
                 {
                     cutValue = MarchingCubes.targetValue - 1;
                 }

@@ -19,25 +19,31 @@ public class ToolTests
         }
     }
 
+    // Looks down at the ground and picks up the tool; returns the values of a short column under the crosshair.
+    static Func<int> pickUpToolAndAim(SceneBuilder scene, out Vector3Int index)
+    {
+        Play.run("6 MouseY=-0.5", "1 Interact");
+        Transform camera = scene.player.transform.GetChild(0);
+        Assert.True(Physics.Raycast(camera.position, camera.forward, out RaycastHit hit, 5));
+        Vector3Int point = index = HelperFunctions.worldPointToGlobalIndexPoint(hit.point);
+        return () =>
+        {
+            int sum = 0;
+            for (int y = -2; y <= 1; y++)
+            {
+                sum += MapGenerator.instance.getGlobalMapValue(point + new Vector3Int(0, y, 0), false).getValue();
+            }
+            return sum;
+        };
+    }
+
     [Fact]
     public void holdingFire1AtTheGroundLowersTheValuesUnderTheCrosshairAndChangesTheMesh()
     {
         SceneBuilder scene = Play.start();
         scene.tool.properties.coolDownTime = 0.2f;
         scene.tool.properties.maxUsageDuration = 5;
-        Play.run("6 MouseY=-0.5", "1 Interact");
-        Transform camera = scene.player.transform.GetChild(0);
-        Assert.True(Physics.Raycast(camera.position, camera.forward, out RaycastHit hit, 5));
-        Vector3Int index = HelperFunctions.worldPointToGlobalIndexPoint(hit.point);
-        Func<int> column = () =>
-        {
-            int sum = 0;
-            for (int y = -2; y <= 1; y++)
-            {
-                sum += MapGenerator.instance.getGlobalMapValue(index + new Vector3Int(0, y, 0), false).getValue();
-            }
-            return sum;
-        };
+        Func<int> column = pickUpToolAndAim(scene, out Vector3Int index);
         int before = column();
         int[] triangles = chunkMesh(index).triangles;
         Play.run("6 Fire1");
@@ -58,6 +64,17 @@ public class ToolTests
         sound.Stop();
         scene.tool.playToolSound();
         Assert.True(sound.isPlaying);
+    }
+
+    [Fact]
+    public void aToolThatAddsMatterRaisesTheValuesUnderTheCrosshair()
+    {
+        SceneBuilder scene = Play.start();
+        scene.tool.properties.removeMatter = false;
+        Func<int> column = pickUpToolAndAim(scene, out Vector3Int index);
+        int before = column();
+        Play.run("6 Fire1");
+        Assert.True(column() > before);
     }
 
     [Fact]
