@@ -10,7 +10,7 @@ public class DropSoundEffect : SoundVariation
     }
     private void OnCollisionEnter(Collision other)
     {
-        Vector3 velocity = _rigidbody.velocity;
+        Vector3 velocity = other.relativeVelocity;
         // Below a squared speed of 3 (about 1.73 units/s) nothing plays. Volume reaches 1 at a
         // squared speed of 25 (speed 5).
         if(velocity.sqrMagnitude < 3f) {

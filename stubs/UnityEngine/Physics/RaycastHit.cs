@@ -37,6 +37,8 @@ namespace UnityEngine
             m_Rigidbody = rigidbody;
             m_RelativeVelocity = relativeVelocity;
         }
+
+        public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
     }
 
     public enum QueryTriggerInteraction

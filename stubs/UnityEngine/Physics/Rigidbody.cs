@@ -229,43 +229,41 @@ namespace UnityEngine
             }
         }
 
-        // A contact with another collider: OnCollisionEnter on a new contact (while the velocity still holds the
-        // impact), then the velocity into the surface is removed. Returns whether it was a floor.
+        // A contact with another collider: the velocity into the surface is removed, then, as in Unity, OnCollisionEnter
+        // on a new contact sees the resolved velocity, and the impact in relativeVelocity. Returns whether it was a floor.
         private bool Touch(Collider own, RaycastHit hit, System.Collections.Generic.HashSet<Collider> wasTouching, System.Collections.Generic.HashSet<Collider> touching)
         {
             Collider other = hit.collider;
             touching.Add(other);
-            if (wasTouching == null || !wasTouching.Contains(other))
-            {
-                Rigidbody otherBody = other.attachedRigidbody;
-                Vector3 otherVelocity = otherBody != null ? otherBody.m_Velocity : Vector3.zero;
-                GameObject mine = gameObject;
-                GameObject theirs = other.gameObject;
-                mine.SendMessage("OnCollisionEnter", new Collision(other, otherBody, m_Velocity - otherVelocity), SendMessageOptions.DontRequireReceiver);
-                if (!ReferenceEquals(theirs, mine))
-                {
-                    theirs.SendMessage("OnCollisionEnter", new Collision(own, this, otherVelocity - m_Velocity), SendMessageOptions.DontRequireReceiver);
-                    if (otherBody != null && !ReferenceEquals(otherBody.gameObject, theirs))
-                    {
-                        otherBody.gameObject.SendMessage("OnCollisionEnter", new Collision(own, this, otherVelocity - m_Velocity), SendMessageOptions.DontRequireReceiver);
-                    }
-                }
-            }
+            Rigidbody otherBody = other.attachedRigidbody;
+            Vector3 otherVelocity = otherBody != null ? otherBody.m_Velocity : Vector3.zero;
+            Vector3 impact = m_Velocity - otherVelocity;
             Vector3 n = hit.normal;
-            if (n.y > 0.5f)
-            {
-                if (m_Velocity.y < 0f)
-                {
-                    m_Velocity.y = 0f;
-                }
-                return true;
-            }
+            bool floor = n.y > 0.5f;
             float into = Vector3.Dot(m_Velocity, n);
-            if (into < 0f)
+            if (floor && m_Velocity.y < 0f)
+            {
+                m_Velocity.y = 0f;
+            }
+            else if (!floor && into < 0f)
             {
                 m_Velocity -= n * into;
             }
-            return false;
+            if (wasTouching == null || !wasTouching.Contains(other))
+            {
+                GameObject mine = gameObject;
+                GameObject theirs = other.gameObject;
+                mine.SendMessage("OnCollisionEnter", new Collision(other, otherBody, impact), SendMessageOptions.DontRequireReceiver);
+                if (!ReferenceEquals(theirs, mine))
+                {
+                    theirs.SendMessage("OnCollisionEnter", new Collision(own, this, -impact), SendMessageOptions.DontRequireReceiver);
+                    if (otherBody != null && !ReferenceEquals(otherBody.gameObject, theirs))
+                    {
+                        otherBody.gameObject.SendMessage("OnCollisionEnter", new Collision(own, this, -impact), SendMessageOptions.DontRequireReceiver);
+                    }
+                }
+            }
+            return floor;
         }
     }
 }
