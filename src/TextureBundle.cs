@@ -20,9 +20,17 @@ public class TextureBundle : ScriptableObject  {
 
     private void resizeEach(List<Texture2D> textures, int resolution) {
         foreach (var txt in textures) {
-            // Only height is compared, so a texture with matching height is never resized.
-            if (txt.height != resolution) {
+            if (txt.width != resolution || txt.height != resolution) {
+                // Resize drops the pixels, so the old ones are scaled into the new size.
+                Color[] old = txt.GetPixels();
+                int oldWidth = txt.width, oldHeight = txt.height;
                 txt.Resize(resolution, resolution);
+                for (int x = 0; x < resolution; x++) {
+                    for (int y = 0; y < resolution; y++) {
+                        txt.SetPixel(x, y, old[x * oldWidth / resolution + y * oldHeight / resolution * oldWidth]);
+                    }
+                }
+                txt.Apply();
             }
         }
     }

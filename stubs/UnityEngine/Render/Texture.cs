@@ -29,6 +29,11 @@ namespace UnityEngine
         public FilterMode filterMode = FilterMode.Bilinear;
         public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 
+        public int width
+        {
+            get { return widthField; }
+        }
+
         public int height
         {
             get { return heightField; }
@@ -60,6 +65,11 @@ namespace UnityEngine
             x = Math.Clamp(x, 0, widthField - 1);
             y = Math.Clamp(y, 0, heightField - 1);
             return pixels[x + y * widthField];
+        }
+
+        public Color[] GetPixels()
+        {
+            return (Color[])pixels.Clone();
         }
 
         public void SetPixel(int x, int y, Color color)
