@@ -269,9 +269,9 @@ public class MapChunk : MonoBehaviour
     /// <returns></returns>
     public VoxelValue getNewValue(Vector3Int globalIndexPoint, bool setValue = true)
     {
-        // This uses the static generation type, not data.generatedAs, so a loaded chunk fills new
-        // points according to the current global setting.
-        if (MapGenerator.generationType == GenerationType.none)
+        // This uses data.generatedAs, so a chunk loaded with its own type still generates its
+        // missing points when the global setting is none.
+        if (data.generatedAs == GenerationType.none)
         {
             VoxelValue defaultValue = new VoxelValue (data.fillingMaterial.material, data.fillingMaterial.getValue());
             // Storing the value makes later reads of the same point return this value instead of

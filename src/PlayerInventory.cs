@@ -137,6 +137,9 @@ public class PlayerInventory : MonoBehaviour
     private IEnumerator showMoneyChange(int oldMoney, int newMoney)
     {
         int change = newMoney - oldMoney;
+        // A fade stopped by setMoney leaves its alpha behind, so the popup is made fully visible
+        // again first.
+        moneyChange.color = new Color(moneyChange.color.r, moneyChange.color.g, moneyChange.color.b, 1);
         moneyChange.text = (change >= 0 ? "+" : "") + change;
         moneyChange.gameObject.SetActive(true);
         yield return new WaitForSeconds(1);

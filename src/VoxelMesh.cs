@@ -68,7 +68,8 @@ public class VoxelMesh : MonoBehaviour
     public void initializeColors(float volumeSize, int voxelQuantity) {
         voxelData.voxelColors = new Texture3D(voxelQuantity, voxelQuantity,voxelQuantity, UnityEngine.Experimental.Rendering.GraphicsFormat.R8G8B8A8_SRGB, UnityEngine.Experimental.Rendering.TextureCreationFlags.None);
         // This replaces the texture created on the line before, so only the Texture3DCreator
-        // result is kept.
+        // result is kept; the replaced one is destroyed, so it does not leak.
+        Destroy(voxelData.voxelColors);
         voxelData.voxelColors = Texture3DCreator.CreateTexture3D(voxelQuantity);
         // The shader reads _chunkSize and voxelQuantity to map positions into the 3D material
         // texture.

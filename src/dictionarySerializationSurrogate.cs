@@ -28,7 +28,9 @@ public class DictionarySerializationSurrogate: ISerializationSurrogate {
     public System.Object SetObjectData(System.Object obj, SerializationInfo info,
         StreamingContext context, ISurrogateSelector selector)
     {
-        Dictionary<Vector3Int, VoxelValue> dictionary = (Dictionary<Vector3Int, VoxelValue>)obj;
+        // obj comes uninitialized, without its constructor run, so a new dictionary is filled and returned in its
+        // place.
+        Dictionary<Vector3Int, VoxelValue> dictionary = new Dictionary<Vector3Int, VoxelValue>();
         // This relies on the pairs being the only members; any extra member would throw off the
         // count.
         int entryCount = info.MemberCount / 2;
