@@ -71,7 +71,7 @@ public class ToolTests
     {
         SceneBuilder scene = Play.start();
         scene.tool.properties.removeMatter = false;
-        Func<int> column = pickUpToolAndAim(scene, out Vector3Int index);
+        Func<int> column = pickUpToolAndAim(scene, out _);
         int before = column();
         Play.run("6 Fire1");
         Assert.True(column() > before);
