@@ -65,17 +65,17 @@ public class IKControl : MonoBehaviour {
 		}
 	}
 	//sets the IK
-	private void setIK(AvatarIKGoal goal, float weigth, Transform obj, AvatarIKHint poleHint, Transform pole)
+	private void setIK(AvatarIKGoal goal, float weight, Transform obj, AvatarIKHint poleHint, Transform pole)
 	{
 		//checks for null reference
 		if (obj != null) {
 			//sets the position and rotation  of the body to the target
-			animator.SetIKPositionWeight(goal, weigth);
-            animator.SetIKRotationWeight(goal, weigth);
+			animator.SetIKPositionWeight(goal, weight);
+            animator.SetIKRotationWeight(goal, weight);
             animator.SetIKPosition (goal, obj.position);
             animator.SetIKRotation (goal, obj.rotation);
 			//puts poles above shoulders
-			animator.SetIKHintPositionWeight(poleHint, weigth);
+			animator.SetIKHintPositionWeight(poleHint, weight);
 			// The pole is used without a null check, so each assigned hand target needs its pole
 			// assigned too.
 			animator.SetIKHintPosition(poleHint, pole.position);

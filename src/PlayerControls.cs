@@ -44,14 +44,14 @@ public class PlayerControls : MonoBehaviour {
     }
 
     private void move() {
-        Vector3 f_Move = transform.TransformDirection(Vector3.forward) * Input.GetAxis("Vertical");
-        Vector3 s_Move = transform.TransformDirection(Vector3.right) * Input.GetAxis("Horizontal");
+        Vector3 forwardMove = transform.TransformDirection(Vector3.forward) * Input.GetAxis("Vertical");
+        Vector3 sideMove = transform.TransformDirection(Vector3.right) * Input.GetAxis("Horizontal");
 
-        float spd = Input.GetKey(KeyCode.LeftShift) ? runSpeed : walkSpeed;
+        float speed = Input.GetKey(KeyCode.LeftShift) ? runSpeed : walkSpeed;
 
         // Normalizing keeps diagonals from being faster, so any nonzero input gives the full 5 or
         // 8. Zero input stays zero.
-        motor.inputMoveDirection = spd * (f_Move + s_Move).normalized;
+        motor.inputMoveDirection = speed * (forwardMove + sideMove).normalized;
 
         // The jump is set only on the frame the button goes down.
         if (Input.GetButtonDown("Jump")) {

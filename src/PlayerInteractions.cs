@@ -10,7 +10,7 @@ public class PlayerInteractions : MonoBehaviour
     public float grabDistance = 3f;
     public float throwStrength = 100f;
     private float minThrowStrength, maxThrowStrength, throwStrengthChangeStep;
-    private int linerendererSegments = 15;
+    private int lineRendererSegments = 15;
     private LineRenderer _lineRenderer;
     public Projector projector;
     public LayerMask layerMask;
@@ -19,7 +19,7 @@ public class PlayerInteractions : MonoBehaviour
     {
         _camera = transform.GetChild(0).GetComponent<Camera>();
         _lineRenderer = GetComponent<LineRenderer>();
-        _lineRenderer.positionCount = linerendererSegments;
+        _lineRenderer.positionCount = lineRendererSegments;
         _lineRenderer.enabled = false;
         projector.enabled = false;
 
@@ -183,29 +183,29 @@ public class PlayerInteractions : MonoBehaviour
 
         projector.enabled = false;
         _lineRenderer.enabled = true;
-        _lineRenderer.positionCount = linerendererSegments;
+        _lineRenderer.positionCount = lineRendererSegments;
         _lineRenderer.startColor = new Color(0.52f, 0.52f, 0.52f, 0.51f);
         _lineRenderer.endColor = new Color(0.37f, 0.37f, 0.37f, 0.51f);
         // The preview steps by the physics timestep so the sampled arc matches how the thrown item
         // is integrated.
-        float time_step = Time.fixedDeltaTime;
+        float timeStep = Time.fixedDeltaTime;
         Vector3 startPos = PlayerInventory.instance.currentItem.transform.position;
         // The throw vector is scaled by the timestep here, so currentPosition receives a per-step
         // displacement rather than a velocity.
-        Vector3 startVelocity = CollectibleItem.getThrowVector(throwStrength, transform.GetChild(0)) * time_step;
+        Vector3 startVelocity = CollectibleItem.getThrowVector(throwStrength, transform.GetChild(0)) * timeStep;
         float time = 0;
         
-        for (int i = 0; i < linerendererSegments; i++)
+        for (int i = 0; i < lineRendererSegments; i++)
         {
             
             Vector3 startPoint = currentPosition(startPos, startVelocity, time);
-            Vector3 endPoint = currentPosition(startPos, startVelocity, time + time_step);
+            Vector3 endPoint = currentPosition(startPos, startVelocity, time + timeStep);
             _lineRenderer.SetPosition(i, endPoint);
             Ray ray = new Ray(startPoint, endPoint - startPoint);
             RaycastHit hit;
             // The last segment never raycasts because no slot remains in the line for the hit
             // point.
-            if (i < linerendererSegments - 1
+            if (i < lineRendererSegments - 1
                 && Physics.Raycast(ray, out hit, 1, layerMask, QueryTriggerInteraction.Ignore))
             {
                 _lineRenderer.SetPosition(i + 1, hit.point);
@@ -223,7 +223,7 @@ public class PlayerInteractions : MonoBehaviour
             
             // Each segment advances three timesteps, so 15 segments preview about 45 physics steps
             // of flight.
-            time += time_step * 3;
+            time += timeStep * 3;
         }
     }
     

@@ -275,9 +275,9 @@ public class PlayerInventory : MonoBehaviour
             copyItemList.Remove(currentItem);
         }
         
-        foreach (var Item in copyItemList)
+        foreach (var item in copyItemList)
         {
-            Item.deactivate();
+            item.deactivate();
         }
 
         hints.transform.parent.gameObject.SetActive(false);

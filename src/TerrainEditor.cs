@@ -13,7 +13,7 @@ public class TerrainEditor : MonoBehaviour
     private StencilDrawProperty _stencilDrawProperty;
     private bool drawOnPoint = true;
    
-    bool drawQuboid;
+    bool drawCuboid;
     bool enableDigging = true;
     
     bool add = true;
@@ -71,7 +71,7 @@ public class TerrainEditor : MonoBehaviour
         }
 
         if (Input.GetKeyDown(KeyCode.C)) {
-            drawQuboid = !drawQuboid;
+            drawCuboid = !drawCuboid;
         }
         if (!Input.GetKey(KeyCode.LeftShift)) {
             if (Input.GetKeyDown(KeyCode.G)) {
@@ -212,7 +212,7 @@ public class TerrainEditor : MonoBehaviour
             return;
         }
 
-        if (drawQuboid) {
+        if (drawCuboid) {
             // The cube side is the radius rounded to whole voxels.
             MapGenerator.voxelDrawer.DrawCube(VoxelDrawing.standardDrawConfiguration, drawPosition, Mathf.RoundToInt(radius), fillingValue, material);
         } 
@@ -240,7 +240,7 @@ public class TerrainEditor : MonoBehaviour
             GUI.Label(new Rect(10, 10, 150, 30), "State: Modify in Air" );
         }
 
-        if (drawQuboid) {
+        if (drawCuboid) {
             GUI.Label(new Rect(10, 25, 150, 30), "Drawing Cubes" );
         }
 
@@ -280,7 +280,7 @@ public class TerrainEditor : MonoBehaviour
         Color max = new Color(0, 0.23f,1, 0.2f);
         // The brush tint goes from grey toward blue as amount goes from 0 to 20.
         Gizmos.color = Color.Lerp(force0Color, max, currentAmount/20f);
-        if (!drawQuboid) {
+        if (!drawCuboid) {
             Gizmos.DrawSphere(drawPos, radius);
         }
         else {
