@@ -36,10 +36,10 @@ public class DictionarySerializationSurrogate: ISerializationSurrogate {
         int entryCount = info.MemberCount / 2;
         for (int i = 0; i < entryCount; i++)
         {
-            Vector3Int v = (Vector3Int)info.GetValue("k" + i, typeof(Vector3Int));
-            VoxelValue vv = (VoxelValue)info.GetValue("v" + i, typeof(VoxelValue));
+            Vector3Int key = (Vector3Int)info.GetValue("k" + i, typeof(Vector3Int));
+            VoxelValue value = (VoxelValue)info.GetValue("v" + i, typeof(VoxelValue));
             // Add throws if a key appears twice.
-            dictionary.Add(v, vv);
+            dictionary.Add(key, value);
         }
 
         obj = dictionary;

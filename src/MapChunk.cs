@@ -361,8 +361,8 @@ public class MapChunk : MonoBehaviour
     private void setMapColor(Vector3Int localIndexPoint)
     {
         Vector3Int globalIndexPoint = HelperFunctions.localToGlobalIndexPoint(localIndexPoint, data.ChunkID);
-        VoxelValue materialGSV = MapGenerator.instance.getGlobalMapValue(globalIndexPoint);
-        MapGenerator.instance.setPixelInMapColors(materialGSV, globalIndexPoint);
+        VoxelValue voxelValue = MapGenerator.instance.getGlobalMapValue(globalIndexPoint);
+        MapGenerator.instance.setPixelInMapColors(voxelValue, globalIndexPoint);
     }
     #endregion
 

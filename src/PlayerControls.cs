@@ -69,14 +69,14 @@ public class PlayerControls : MonoBehaviour {
                     // This is a shuffle bag: every clip plays once in random order before the list
                     // is refilled. It needs at least one clip, or index 0 fails.
                     if (soundRotation.Count == 0) {
-                        List<int> randpos = new List<int>();
+                        List<int> remainingIndices = new List<int>();
                         for (int i = 0; i < stepSounds.Count; i++) {
-                            randpos.Add(i);
+                            remainingIndices.Add(i);
                         }
-                        while (randpos.Count > 0) {
-                            int randint = UnityEngine.Random.Range(0, randpos.Count);
-                            soundRotation.Add(randpos[randint]);
-                            randpos.RemoveAt(randint);
+                        while (remainingIndices.Count > 0) {
+                            int randomIndex = UnityEngine.Random.Range(0, remainingIndices.Count);
+                            soundRotation.Add(remainingIndices[randomIndex]);
+                            remainingIndices.RemoveAt(randomIndex);
                         }
                     }
                     if (!stepSoundPlaying) {

@@ -69,8 +69,8 @@ public class PlayerInteractions : MonoBehaviour
 
     private void selectItem()
     {
-        Transform cameraPos = transform.GetChild(0);
-        Ray ray = new Ray(cameraPos.position, cameraPos.TransformDirection(Vector3.forward));
+        Transform cameraTransform = transform.GetChild(0);
+        Ray ray = new Ray(cameraTransform.position, cameraTransform.TransformDirection(Vector3.forward));
 
         var (hit, selection) = getInteractionItem(ray);
         if (selection != null)

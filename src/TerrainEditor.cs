@@ -152,9 +152,9 @@ public class TerrainEditor : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.O)) {
             // Moves origin to the brush position snapped to the voxel grid.
-            Vector3 test = (Vector3)Vector3Int.RoundToInt(modifyPosition / MapGenerator.voxelSideLength);
-            test *= MapGenerator.voxelSideLength;
-            origin.localPosition = test;
+            Vector3 snappedPosition = (Vector3)Vector3Int.RoundToInt(modifyPosition / MapGenerator.voxelSideLength);
+            snappedPosition *= MapGenerator.voxelSideLength;
+            origin.localPosition = snappedPosition;
         }
     }
 

@@ -19,18 +19,18 @@ public class TextureBundle : ScriptableObject  {
     }
 
     private void resizeEach(List<Texture2D> textures, int resolution) {
-        foreach (var txt in textures) {
-            if (txt.width != resolution || txt.height != resolution) {
+        foreach (var texture in textures) {
+            if (texture.width != resolution || texture.height != resolution) {
                 // Resize drops the pixels, so the old ones are scaled into the new size.
-                Color[] old = txt.GetPixels();
-                int oldWidth = txt.width, oldHeight = txt.height;
-                txt.Resize(resolution, resolution);
+                Color[] old = texture.GetPixels();
+                int oldWidth = texture.width, oldHeight = texture.height;
+                texture.Resize(resolution, resolution);
                 for (int x = 0; x < resolution; x++) {
                     for (int y = 0; y < resolution; y++) {
-                        txt.SetPixel(x, y, old[x * oldWidth / resolution + y * oldHeight / resolution * oldWidth]);
+                        texture.SetPixel(x, y, old[x * oldWidth / resolution + y * oldHeight / resolution * oldWidth]);
                     }
                 }
-                txt.Apply();
+                texture.Apply();
             }
         }
     }
@@ -46,10 +46,10 @@ public class TextureBundle : ScriptableObject  {
 
         //apply also on existent chunks
         if (MapGenerator.instance) {
-            foreach (var cPos in MapGenerator.instance.chunksMap.Keys) {
+            foreach (var chunkID in MapGenerator.instance.chunksMap.Keys) {
                 // Renderer.material gives each chunk its own material instance, so built chunks
                 // need the array set individually.
-                MapGenerator.instance.chunksMap[cPos].GetComponent<Renderer>().material.SetFloatArray("_tileSize", tilings.ToArray());
+                MapGenerator.instance.chunksMap[chunkID].GetComponent<Renderer>().material.SetFloatArray("_tileSize", tilings.ToArray());
             }
         }
     }
@@ -74,7 +74,7 @@ public class TextureBundle : ScriptableObject  {
 
     private static Texture2DArray makeTextureFromBundle(List<Texture2D> textures, int textureResolution) {
         var textureCount = textures.Count;
-        Texture2DArray font = new Texture2DArray(textureResolution, textureResolution, textureCount, TextureFormat.RGBA32,
+        Texture2DArray textureArray = new Texture2DArray(textureResolution, textureResolution, textureCount, TextureFormat.RGBA32,
             true);
 
         for (int x = 0; x < textureCount; x++) {
@@ -89,12 +89,12 @@ public class TextureBundle : ScriptableObject  {
                 }
             }
 
-            font.SetPixels32(arr, x);
+            textureArray.SetPixels32(arr, x);
         }
 
         // Apply uploads all layers and rebuilds their mip levels.
-        font.Apply();
-        return font;
+        textureArray.Apply();
+        return textureArray;
     }
 
 }

@@ -15,9 +15,10 @@ public class VoxelTool : CollectibleItem
     
     /// <summary>
     /// Cycle: Idle, then MouseDown or delayed start, then Drawing, then Cooldown, then back to Idle
-    /// through the timer; CooldownSetLastItem is a waiting state that handleDigging skips.
+    /// through the timer; Waiting holds the start delay and the cooldown timer, and handleDigging
+    /// skips it.
     /// </summary>
-    private const int Idle = 0, MouseDown = 1, Drawing = 2, Cooldown = 3, CooldownSetLastItem = 4;
+    private const int Idle = 0, MouseDown = 1, Drawing = 2, Cooldown = 3, Waiting = 4;
     private Stopwatch currentUsageDuration;
     void Start()
     {
@@ -93,7 +94,7 @@ public class VoxelTool : CollectibleItem
                     {
                         // During the start delay the tool waits in a state that handleDigging
                         // ignores, until drawDelay moves it on.
-                        diggingState = CooldownSetLastItem;
+                        diggingState = Waiting;
                         StopCoroutine(nameof(drawDelay));
                         StartCoroutine(drawDelay());
                     }
@@ -137,7 +138,7 @@ public class VoxelTool : CollectibleItem
     {
         // The state is switched at once so startCooldown is not called again next frame while the
         // timer runs.
-        diggingState = CooldownSetLastItem;
+        diggingState = Waiting;
         PlayerEnergyUI.instance.slider.gameObject.SetActive(true);
         StartCoroutine(stateTimer(properties.coolDownTime, Idle));
         if (!properties.continuousUsage)
@@ -177,10 +178,10 @@ public class VoxelTool : CollectibleItem
     private Transform getOptimizedTransform()
     {
         //rotation of front transform
-        Transform cameraPos = player.GetChild(0);
+        Transform cameraTransform = player.GetChild(0);
         Transform optimizedTransform = player.GetChild(1);
         
-        optimizedTransform.rotation = cameraPos.rotation;
+        optimizedTransform.rotation = cameraTransform.rotation;
         Vector3 projectedRotation = optimizedTransform.localRotation.eulerAngles;
         //Drop vertical rotation below 12 degree
         if (Mathf.Abs(projectedRotation.x > 180 ? projectedRotation.x - 360 : projectedRotation.x) < 12)
