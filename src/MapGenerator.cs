@@ -250,8 +250,7 @@ public class MapGenerator : MonoBehaviour
             if (key.StartsWith("MapChunk"))
             {
                 MapChunkData data = (MapChunkData)savedObjects[key];
-                Vector3Int ChunkID = data.ChunkID;
-                createNewChunk(ChunkID, data);
+                createNewChunk(data.ChunkID, data);
             }
         }
     }

@@ -60,7 +60,7 @@ public class Stencil
                         area.Add(new StencilPoint(new Vector3(i, j), influence));
                     }
                     else if (shape == shape.Circle) {
-                        float distanceToCenter = Vector3.Magnitude((Vector3)new Vector3Int(i,j, 0));
+                        float distanceToCenter = Vector3.Magnitude(new Vector3Int(i,j, 0));
                         // Only points strictly inside the radius are kept; influence falls off
                         // linearly and is scaled by 1.3 then clamped, e.g. length 4, distance 1
                         // gives 0.75*1.3 = 0.975, and distance 0 gives 1.

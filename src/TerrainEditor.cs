@@ -152,7 +152,7 @@ public class TerrainEditor : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.O)) {
             // Moves origin to the brush position snapped to the voxel grid.
-            Vector3 snappedPosition = (Vector3)Vector3Int.RoundToInt(modifyPosition / MapGenerator.voxelSideLength);
+            Vector3 snappedPosition = Vector3Int.RoundToInt(modifyPosition / MapGenerator.voxelSideLength);
             snappedPosition *= MapGenerator.voxelSideLength;
             origin.localPosition = snappedPosition;
         }
@@ -305,8 +305,8 @@ public class TerrainEditor : MonoBehaviour
     private Vector3 getDrawGizmoPoint(Vector3 point) {
         // Snaps a world point to the nearest voxel corner; e.g. side length 0.5 and x 1.3 gives
         // round(2.6) = 3, so x 1.5.
-        Vector3 result = (Vector3)Vector3Int.RoundToInt(point / MapGenerator.voxelSideLength);
-        return new Vector3(result.x, result.y, result.z) * MapGenerator.voxelSideLength;
+        Vector3 result = Vector3Int.RoundToInt(point / MapGenerator.voxelSideLength);
+        return result * MapGenerator.voxelSideLength;
     }
 
     /// <summary>

@@ -444,10 +444,9 @@ public class VoxelDrawing : MonoBehaviour
             Vector3Int globalIndexPoint = HelperFunctions.worldPointToGlobalIndexPoint(hit.point);
             var voxelValue = MapGenerator.instance.getGlobalMapValue(globalIndexPoint, false);
             float addOrSubtract = (property.add) ? 1 : -1;
-            float multiplierByTool = 1;
 
             voxelValue = getAlternateMapValue(voxelValue, hit, ref globalIndexPoint);
-            int increment = Mathf.RoundToInt(addOrSubtract * property.amount * point.influence * multiplierByTool);
+            int increment = Mathf.RoundToInt(addOrSubtract * property.amount * point.influence);
             // The value is clamped to between 0 and maxValue before the byte cast, so a large
             // increment cannot wrap around.
             byte v = (byte)Mathf.Clamp((voxelValue.getValue() + increment), 0, MarchingCubes.maxValue);
