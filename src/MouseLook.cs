@@ -21,7 +21,7 @@ public class MouseLook : MonoBehaviour {
 	public float minimumY = -90F;
 	public float maximumY = 90F;
 
-	float rotationY = 0F; // Need to track rotation because limits are in local space (0?? to 270?? is never less than -90??, so have to store it locally). 
+	float rotationY = 0F; // Need to track rotation because limits are in local space (0° to 270° is never less than -90°, so have to store it locally). 
 	
 	void Update ()
 	{
