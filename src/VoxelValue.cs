@@ -20,6 +20,6 @@ public class VoxelValue
     /// of wrapping.
     /// </summary>
     public void setValue(int value) {
-        this.value = (byte)Mathf.Clamp(value, 0, 255);
+        this.value = (byte)Mathf.Clamp(value, 0, MarchingCubes.maxValue);
     }
 }
