@@ -143,10 +143,10 @@ public class VoxelDrawing : MonoBehaviour
                     float d = (new Vector3(X, Y, Z) - worldPos).magnitude;
                     if (d <= radius)
                     {
-                        VoxelValue voxelMaterial = MapGenerator.instance.getGlobalMapValue(pos, true);
+                        VoxelValue voxelValue = MapGenerator.instance.getGlobalMapValue(pos, true);
 
-                        byte m = (material != -1) ? (byte)material : voxelMaterial.material;
-                        byte v = voxelMaterial.getValue();
+                        byte m = (material != -1) ? (byte)material : voxelValue.material;
+                        byte v = voxelValue.getValue();
 
                         // An amount below the surface threshold digs, and any other amount fills.
                         // Voxels in the outer one-voxel shell get a partial value from the
@@ -158,17 +158,17 @@ public class VoxelDrawing : MonoBehaviour
                                 // The value falls with the fraction. With maxValue 255 and a
                                 // fraction of 0.25 the result is 191, so a voxel nearer the
                                 // shell's inner side loses more.
-                                int oneMoreVoxel = Mathf.RoundToInt((MarchingCubes.maxValue) - (MarchingCubes.maxValue) * (d / MapGenerator.voxelSideLength % 1));
-                                voxelMaterial = new VoxelValue(m, voxelMaterial.getValue() - oneMoreVoxel);
+                                int shellValue = Mathf.RoundToInt((MarchingCubes.maxValue) - (MarchingCubes.maxValue) * (d / MapGenerator.voxelSideLength % 1));
+                                voxelValue = new VoxelValue(m, voxelValue.getValue() - shellValue);
                             }
                             else if (d <= radius - MapGenerator.voxelSideLength)
                             {
-                                voxelMaterial = new VoxelValue(m, amount);
+                                voxelValue = new VoxelValue(m, amount);
                             }
 
                             // A voxel that was empty and stays empty is skipped, so it is neither
                             // written nor re-meshed, unless the material is being overridden.
-                            if (voxelMaterial.getValue() == 0 && v == 0 && !overrideMaterial)
+                            if (voxelValue.getValue() == 0 && v == 0 && !overrideMaterial)
                             {
                                 continue;
                             }
@@ -177,20 +177,20 @@ public class VoxelDrawing : MonoBehaviour
                         {
                             if (d > radius - MapGenerator.voxelSideLength)
                             {
-                                int oneMoreVoxel = Mathf.RoundToInt((MarchingCubes.maxValue) - (MarchingCubes.maxValue) * (d / MapGenerator.voxelSideLength % 1));
+                                int shellValue = Mathf.RoundToInt((MarchingCubes.maxValue) - (MarchingCubes.maxValue) * (d / MapGenerator.voxelSideLength % 1));
 
                                 // Filling never lowers a voxel. The larger of the old and new
                                 // value is kept.
-                                int higherVoxel = (oneMoreVoxel > voxelMaterial.getValue()) ? oneMoreVoxel : voxelMaterial.getValue();
-                                voxelMaterial = new VoxelValue(m, higherVoxel);
+                                int higherVoxel = (shellValue > voxelValue.getValue()) ? shellValue : voxelValue.getValue();
+                                voxelValue = new VoxelValue(m, higherVoxel);
                             }
                             else if (d <= radius - MapGenerator.voxelSideLength)
                             {
-                                int higherVoxel = (amount > voxelMaterial.getValue()) ? amount : voxelMaterial.getValue();
-                                voxelMaterial = new VoxelValue(m, higherVoxel);
+                                int higherVoxel = (amount > voxelValue.getValue()) ? amount : voxelValue.getValue();
+                                voxelValue = new VoxelValue(m, higherVoxel);
                             }
 
-                            if (voxelMaterial.getValue() == MarchingCubes.maxValue && v == MarchingCubes.maxValue && !overrideMaterial)
+                            if (voxelValue.getValue() == MarchingCubes.maxValue && v == MarchingCubes.maxValue && !overrideMaterial)
                             {
                                 continue;
                             }
@@ -198,8 +198,8 @@ public class VoxelDrawing : MonoBehaviour
 
                         // Material is passed as -1 when the caller wants to keep each voxel's own
                         // material.
-                        MapGenerator.instance.setMapValue(voxelMaterial, pos, !(material == -1));
-                        registerChangedCubes(new Vector3Int(iX, iY, iZ), voxelMaterial);
+                        MapGenerator.instance.setMapValue(voxelValue, pos, !(material == -1));
+                        registerChangedCubes(new Vector3Int(iX, iY, iZ), voxelValue);
                     }
                 }
             }
